@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace GraphicStatics3D
 {
-    public class AA_Archimedean
+    public partial class AA_Archimedean
     {
         /// <summary>
         /// Builds a closed snub cube brep centred on the plane origin, with every vertex

@@ -20,9 +20,9 @@ namespace GraphicStatics3D
             archimedean = null;
 
             // The returned value is discarded, and only the out flag is used, in the guard below.
-            _ = AA_Numbers.TestNumberNaN(outerRadius, out bool _1);
+            AA_Numbers.TestNumberNaN(outerRadius, out bool _1);
             // The same applies to tolerance. Its flag is checked together with the radius flag.
-            _ = AA_Numbers.TestNumberNaN(tolerance, out bool _2);
+            AA_Numbers.TestNumberNaN(tolerance, out bool _2);
 
             // Plane.Unset is tested separately from IsValid. Any failure here returns before the
             // geometry is built, leaving archimedean null.

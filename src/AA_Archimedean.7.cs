@@ -9,7 +9,7 @@ namespace GraphicStatics3D
     /// <summary>
     /// A class to create Archimedean Solids
     /// </summary>
-    public class AA_Archimedean
+    public partial class AA_Archimedean
     {
         /// <summary>
         /// Builds the solid from 62 fixed planar faces, scales it so every vertex lies at

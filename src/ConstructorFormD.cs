@@ -90,7 +90,7 @@ namespace GraphicStatics3D
 
             List<Line> lines2 = new List<Line>();
             // The form-diagram preview is the line of every constructed edge.
-            foreach (Vectors.Edge e in gS3D.FormDiagram.Edges) lines2.Add(e.Line);
+            foreach (Edge e in gS3D.FormDiagram.Edges) lines2.Add(e.Line);
 
             // outputs
             DA.SetData(0, gS3D);

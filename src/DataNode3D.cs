@@ -1,7 +1,7 @@
 using System;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
-using GraphicStatics3D.Enumerations;
+using static GraphicStatics3D.Enumerations;
 
 namespace GraphicStatics3D
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GraphicStatics3D.Enumerations;
+using static GraphicStatics3D.Enumerations;
 using Rhino.Geometry;
 
 namespace GraphicStatics3D

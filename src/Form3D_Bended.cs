@@ -1,10 +1,8 @@
-using AAGeometry;
 using Grasshopper;
 using Grasshopper.Kernel.Data;
 using Rhino;
 using Rhino.Collections;
 using Rhino.Geometry;
-using RhinoUtilities.Displays;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -292,7 +290,7 @@ namespace GraphicStatics3D
                         var pt = nPt + vector * d;
                         // The plane's X and Y axes come from the relaxed polygon itself. Moving it
                         // to plnNew only translates it to pt and keeps its orientation and shape.
-                        var plnIni = new Plane(polygonNew.AveragePoint(), polygonNew[0], polygonNew[1]);
+                        var plnIni = new Plane(AA_Points.AveragePoint(polygonNew), polygonNew[0], polygonNew[1]);
                         var plnNew = new Plane(pt, plnIni.XAxis, plnIni.YAxis);
 
                         var polygonNew2 = new Polyline(polygonNew);
@@ -549,7 +547,7 @@ namespace GraphicStatics3D
 
                 #region LINES
                 var polylines = new List<Polyline>();
-                var plnIni = new Plane(polygon.AveragePoint(), polygon[0], polygon[1]);
+                var plnIni = new Plane(AA_Points.AveragePoint(polygon), polygon[0], polygon[1]);
 
                 foreach (var pt in pts)
                 {

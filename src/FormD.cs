@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Rhino.Collections;
 using Rhino.Geometry;
 using Rhino.Geometry.Collections;
-using GraphicStatics3D.Enumerations;
+using static GraphicStatics3D.Enumerations;
 
 namespace GraphicStatics3D
 {

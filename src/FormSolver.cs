@@ -6,6 +6,7 @@ using System.Linq;
 
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
+using Rhino;
 using Rhino.Collections;
 using Rhino.Geometry;
 using GraphicStatics3D;
@@ -136,11 +137,11 @@ namespace GraphicStatics3D
                     item.Line = new Line(item.StartNode.LocationOriginal, item.EndNode.LocationOriginal);
                     linesPreview.Add(item.Line);
                     item.Direction = item.Line.Direction;
-                    item.AngleDeg = Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal).ToDegrees();
+                    item.AngleDeg = RhinoMath.ToDegrees(Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal));
                     if (item.AngleDeg > 90)
                     {
                         FacesF[item.Index].Normal *= -1;
-                        item.AngleDeg = Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal).ToDegrees();
+                        item.AngleDeg = RhinoMath.ToDegrees(Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal));
                     }
                     angleList.Add(item.AngleDeg);
                 }
@@ -169,7 +170,7 @@ namespace GraphicStatics3D
                     item.Line = new Line(item.StartNode.LocationOriginal, item.EndNode.LocationOriginal);
                     item.Direction = item.Line.Direction;
                     linesPreview.Add(item.Line);
-                    item.AngleDeg = Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal).ToDegrees();
+                    item.AngleDeg = RhinoMath.ToDegrees(Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal));
                     angleList.Add(item.AngleDeg);
                 }
                 foreach (Node item in NodesF)
@@ -225,7 +226,7 @@ namespace GraphicStatics3D
                         foreach (Edge item in EdgesF)
                         {
                             item.Direction = item.Line.Direction;
-                            item.AngleDeg = Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal).ToDegrees();
+                            item.AngleDeg = RhinoMath.ToDegrees(Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal));
                             // Only edges still outside the tolerance are rotated. The count of
                             // rotated edges is the convergence test: when no edge needs rotating
                             // in an iteration, angleSuccess is set.
@@ -260,7 +261,7 @@ namespace GraphicStatics3D
                         Parallel.ForEach(EdgesF, (edge) =>
                         {
                             edge.Direction = edge.Line.Direction;
-                            edge.AngleDeg = Vector3d.VectorAngle(edge.Direction, edge.Connectivity_Face.Normal).ToDegrees();
+                            edge.AngleDeg = RhinoMath.ToDegrees(Vector3d.VectorAngle(edge.Direction, edge.Connectivity_Face.Normal));
                             if (edge.AngleDeg > angleTolerance)
                             {
                                 Line edgeLine = new Line(edge.Line.From, edge.Line.To);
@@ -287,7 +288,7 @@ namespace GraphicStatics3D
                             foreach (Edge item in EdgesF)
                             {
                                 item.Direction = item.Line.Direction;
-                                item.AngleDeg = Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal).ToDegrees();
+                                item.AngleDeg = RhinoMath.ToDegrees(Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal));
 
                                 // if current length is shorter than imposed one
                                 if (item.Line.Length < minEdgeLength)
@@ -324,7 +325,7 @@ namespace GraphicStatics3D
                             Parallel.ForEach(EdgesF, (edge) =>
                             {
                                 edge.Direction = edge.Line.Direction;
-                                edge.AngleDeg = Vector3d.VectorAngle(edge.Direction, edge.Connectivity_Face.Normal).ToDegrees();
+                                edge.AngleDeg = RhinoMath.ToDegrees(Vector3d.VectorAngle(edge.Direction, edge.Connectivity_Face.Normal));
 
                                 // if current length is shorter than imposed one
                                 if (edge.Line.Length < minEdgeLength)
@@ -416,7 +417,7 @@ namespace GraphicStatics3D
                         item.Line = new Line(item.StartNode.LocationUpdated, item.EndNode.LocationUpdated);
                         linesPreview.Add(item.Line);
                         item.Direction = item.Line.Direction;
-                        item.AngleDeg = Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal).ToDegrees();
+                        item.AngleDeg = RhinoMath.ToDegrees(Vector3d.VectorAngle(item.Direction, item.Connectivity_Face.Normal));
                         angleList.Add(item.AngleDeg);
                     }
                     if (angleCounter < 1) angleSuccess = true;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Rhino.Geometry;
 using Rhino;
 using Rhino.Collections;
-using GraphicStatics3D.Utility;
 
 namespace GraphicStatics3D
 {

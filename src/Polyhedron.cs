@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Rhino.Geometry;
 using Rhino.Collections;
-using GraphicStatics3D.Enumerations;
+using static GraphicStatics3D.Enumerations;
 
 namespace GraphicStatics3D
 {

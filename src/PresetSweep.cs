@@ -1,3 +1,4 @@
+using Rhino;
 using Rhino.Collections;
 using Rhino.Geometry;
 using System;

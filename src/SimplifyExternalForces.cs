@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
-using GraphicStatics3D.Enumerations;
+using static GraphicStatics3D.Enumerations;
 
 namespace GraphicStatics3D
 {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using Grasshopper.Kernel;
+using Rhino;
 using Rhino.Geometry;
 
 namespace GraphicStatics3D
