@@ -25,6 +25,7 @@ namespace GraphicStatics3D.Tests
             string[] subcategories = typeof(Universal).GetMethods(BindingFlags.Public | BindingFlags.Static)
                 .Where(m => m.Name.StartsWith("SubC_")).Select(m => (string)m.Invoke(null, null)).ToArray();
 
+            Assert.Equal(100, components.Count);
             Assert.Equal(components.Count, components.Select(c => c.ComponentGuid).Distinct().Count());
             foreach (var component in components)
             {
