@@ -1,9 +1,10 @@
 // Stand-in for the host (RhinoCommon): the Brep constructors and solid operations, computed on
 // planar polygons. Curves enter as their polylines (Curve.Discretize): planar breps fill closed
-// planar loops (nested loops make holes); join welds shared edges and reorients faces; lofts and
-// sweeps give planar quads (a non-planar quad is split in two triangles); offsets move each face
-// plane along its normal; booleans clip by the face planes of a convex solid. A boolean whose
-// result is not reachable by plane clipping throws NotImplementedException.
+// planar loops (nested loops make holes); join welds shared edges and reorients faces; lofts are
+// ruled (quads between neighbouring profiles, LoftType ignored) and a sweep carries the profile
+// along the rail polyline through mitre planes (a non-planar quad is split in two triangles);
+// offsets move each face plane along its normal; booleans clip by the face planes of a convex
+// solid. A boolean whose result is not reachable by plane clipping throws NotImplementedException.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -140,15 +141,21 @@ namespace Rhino.Geometry
 
             var parent = Enumerable.Range(0, src.Count).ToArray();
             int Find(int x) { while (parent[x] != x) x = parent[x] = parent[parent[x]]; return x; }
-            var edgeOwner = new Dictionary<(int, int), int>();
+            // the sources using each edge; two sources join where the edge is naked in both
+            var edgeUsers = new Dictionary<(int, int), List<int>>();
             foreach (var f in faces)
                 foreach (var lv in f.LoopVerts)
                     for (int s = 0; s < lv.Length; s++)
                     {
                         var key = (Math.Min(lv[s], lv[(s + 1) % lv.Length]), Math.Max(lv[s], lv[(s + 1) % lv.Length]));
-                        if (edgeOwner.TryGetValue(key, out int o)) parent[Find(o)] = Find(owner[f]);
-                        else edgeOwner[key] = owner[f];
+                        if (!edgeUsers.TryGetValue(key, out var users)) edgeUsers[key] = users = new List<int>();
+                        users.Add(owner[f]);
                     }
+            foreach (var users in edgeUsers.Values)
+            {
+                var naked = users.GroupBy(o => o).Where(g => g.Count() == 1).Select(g => g.Key).ToList();
+                for (int k = 1; k < naked.Count; k++) parent[Find(naked[k])] = Find(naked[0]);
+            }
             return faces.GroupBy(f => Find(owner[f]))
                 .OrderBy(g => g.Min(f => owner[f]))
                 .Select(g => FromBrepFaces(g, true))
@@ -190,7 +197,38 @@ namespace Rhino.Geometry
             return pts.ToArray();
         }
 
-        /// <summary>Ruled loft through polyline profiles with the same point count (quads between neighbours).</summary>
+        /// <summary>Normalized arc-length parameters of the vertices of an open or closed (ring) polyline.</summary>
+        private static double[] VertexParams(Point3d[] pts, bool ring)
+        {
+            int m = ring ? pts.Length + 1 : pts.Length;
+            var cum = new double[m];
+            for (int i = 1; i < m; i++) cum[i] = cum[i - 1] + BrepMath.Dist(pts[i - 1], pts[i % pts.Length]);
+            double total = cum[m - 1];
+            return cum.Take(pts.Length).Select(c => total > 0 ? c / total : 0).ToArray();
+        }
+
+        /// <summary>The polyline sampled at normalized arc-length parameters.</summary>
+        private static Point3d[] Resample(Point3d[] pts, bool ring, List<double> ts)
+        {
+            var par = VertexParams(pts, ring).ToList();
+            if (ring) par.Add(1);
+            var r = new Point3d[ts.Count];
+            int seg = 0;
+            for (int k = 0; k < ts.Count; k++)
+            {
+                double t = ts[k];
+                while (seg < par.Count - 2 && par[seg + 1] < t) seg++;
+                double span = par[seg + 1] - par[seg];
+                double u = span > 0 ? Math.Max(0, Math.Min(1, (t - par[seg]) / span)) : 0;
+                r[k] = BrepMath.Lerp(pts[seg], pts[(seg + 1) % pts.Length], u);
+            }
+            return r;
+        }
+
+        /// <summary>
+        /// Ruled loft through polyline profiles (quads between neighbours). Profiles with different
+        /// point counts are all sampled at the union of their normalized arc-length vertex parameters.
+        /// </summary>
         public static Brep[] CreateFromLoft(IEnumerable<Curve> curves, Point3d start, Point3d end, LoftType loftType, bool closed)
         {
             if (curves == null) return null;
@@ -199,17 +237,25 @@ namespace Rhino.Geometry
             foreach (var c in curves)
             {
                 if (c == null) continue;
-                sections.Add(Section(c, out bool cl));
+                var sec = Section(c, out bool cl);
+                if (sec.Length < 2) return null;
+                sections.Add(sec);
                 closedFlags.Add(cl);
             }
             if (sections.Count == 0 || closedFlags.Distinct().Count() > 1) return null;
+            bool ring = closedFlags[0];
+            if (sections.Any(s => s.Length != sections[0].Length))
+            {
+                var ts = new List<double>();
+                foreach (double t in sections.SelectMany(s => VertexParams(s, ring)).OrderBy(t => t))
+                    if (ts.Count == 0 || t - ts[ts.Count - 1] > 1e-9) ts.Add(t);
+                if (!ring && ts[ts.Count - 1] < 1 - 1e-9) ts.Add(1);
+                sections = sections.Select(s => Resample(s, ring, ts)).ToList();
+            }
             int n = sections[0].Length;
             if (start.IsValid) sections.Insert(0, Enumerable.Repeat(start, n).ToArray());
             if (end.IsValid) sections.Add(Enumerable.Repeat(end, n).ToArray());
-            if (sections.Count < 2 || n < 2) return null;
-            if (sections.Any(s => s.Length != n))
-                throw new NotImplementedException("stand-in: Brep.CreateFromLoft of profiles with different point counts");
-            bool ring = closedFlags[0];
+            if (sections.Count < 2) return null;
             var faces = new List<Point3d[]>();
             int rows = closed && sections.Count > 2 ? sections.Count : sections.Count - 1;
             int segs = ring ? n : n - 1;

@@ -187,11 +187,27 @@ namespace Rhino.Geometry
             return 2.0 * Math.Atan2(num, den);
         }
 
-        /// <summary>Solves (A + eps I) x = b for a symmetric 3x3 A (least squares with minimum-norm bias).</summary>
+        /// <summary>Least-squares (minimum-norm) solution of A x = b for a symmetric positive semi-definite 3x3 A:
+        /// a regularized solve refined until the regularization no longer shows.</summary>
         internal static Vector3d Solve3(double[,] a, Vector3d b)
         {
             double tr = a[0, 0] + a[1, 1] + a[2, 2];
-            double eps = Math.Max(tr, 1e-300) * 1e-9;
+            if (!(tr > 0)) return new Vector3d(0, 0, 0);
+            double eps = tr * 1e-9;
+            Vector3d x = new Vector3d(0, 0, 0), r = b;
+            for (int iter = 0; iter < 4; iter++)
+            {
+                x = Plus(x, SolveShifted(a, eps, r));
+                r = new Vector3d(
+                    b.X - (a[0, 0] * x.X + a[0, 1] * x.Y + a[0, 2] * x.Z),
+                    b.Y - (a[1, 0] * x.X + a[1, 1] * x.Y + a[1, 2] * x.Z),
+                    b.Z - (a[2, 0] * x.X + a[2, 1] * x.Y + a[2, 2] * x.Z));
+            }
+            return x;
+        }
+
+        private static Vector3d SolveShifted(double[,] a, double eps, Vector3d b)
+        {
             double m00 = a[0, 0] + eps, m11 = a[1, 1] + eps, m22 = a[2, 2] + eps;
             double m01 = a[0, 1], m02 = a[0, 2], m12 = a[1, 2];
             double det = m00 * (m11 * m22 - m12 * m12) - m01 * (m01 * m22 - m12 * m02) + m02 * (m01 * m12 - m11 * m02);

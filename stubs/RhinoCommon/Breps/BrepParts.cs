@@ -1,6 +1,6 @@
 // Stand-in for the host (RhinoCommon): the faces, edges and vertices of the polygon-face Brep and
 // their lists. A face is a planar polygon (outer loop plus holes) whose surface is the plane
-// rectangle around it; an edge is the straight segment between two welded vertices.
+// rectangle around it; an edge is the straight segment (a curve) between two welded vertices.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -174,7 +174,7 @@ namespace Rhino.Geometry
         }
     }
 
-    public class BrepEdge : LineCurve
+    public class BrepEdge : Curve
     {
         internal readonly Brep Owner;
         internal readonly int Index;
@@ -182,8 +182,9 @@ namespace Rhino.Geometry
         internal readonly Point3d StartPoint, EndPoint;
         internal readonly List<EdgeUse> Uses = new List<EdgeUse>();
 
-        internal BrepEdge(Brep owner, int index, int v0, int v1, Point3d a, Point3d b) : base(a, b)
+        internal BrepEdge(Brep owner, int index, int v0, int v1, Point3d a, Point3d b)
         {
+            SetLine(a, b);
             Owner = owner;
             Index = index;
             V0 = v0;

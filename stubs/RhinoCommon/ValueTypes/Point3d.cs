@@ -72,7 +72,18 @@ namespace Rhino.Geometry
 
         public bool IsValid => RhinoMath.IsValidDouble(m_x) && RhinoMath.IsValidDouble(m_y) && RhinoMath.IsValidDouble(m_z);
         public bool IsZero => m_x == 0 && m_y == 0 && m_z == 0;
-        public double Length => Math.Sqrt(m_x * m_x + m_y * m_y + m_z * m_z);
+        public double Length
+        {
+            get
+            {
+                double ax = Math.Abs(m_x), ay = Math.Abs(m_y), az = Math.Abs(m_z);
+                double big = Math.Max(ax, Math.Max(ay, az));
+                if (big > 1e-150 && big < 1e150) return Math.Sqrt(m_x * m_x + m_y * m_y + m_z * m_z);
+                if (big == 0 || double.IsNaN(big) || double.IsInfinity(big)) return big;
+                ax /= big; ay /= big; az /= big; // scaled, so the squares neither underflow nor overflow
+                return big * Math.Sqrt(ax * ax + ay * ay + az * az);
+            }
+        }
         internal double SquareLength => m_x * m_x + m_y * m_y + m_z * m_z;
 
         /// <summary>True when every component is within tolerance of zero.</summary>
@@ -102,6 +113,11 @@ namespace Rhino.Geometry
         public static double VectorAngle(Vector3d a, Vector3d b)
         {
             if (!a.IsValid || !b.IsValid || a.IsZero || b.IsZero) return RhinoMath.UnsetValue;
+            // atan2 of |a × b| and a · b is exact for axis-aligned vectors; very short or long vectors
+            // are unitized first so the products don't underflow or overflow.
+            double la = a.Length, lb = b.Length;
+            if (la < 1e-100 || la > 1e100) a /= la;
+            if (lb < 1e-100 || lb > 1e100) b /= lb;
             return Math.Atan2(CrossProduct(a, b).Length, Multiply(a, b));
         }
 
