@@ -41,7 +41,8 @@ namespace Grasshopper.Kernel.Parameters
         private IGH_Goo Convert(object data)
         {
             IGH_Goo goo = Conversion.Wrap(data);
-            if (type == typeof(object)) return goo;
+            // A goo holding nothing (e.g. new GH_Brep(null)) stays as an empty item, as Grasshopper keeps it.
+            if (type == typeof(object) || goo.ScriptVariable() == null) return goo;
             if (type == typeof(IGH_GeometricGoo))
                 return goo is IGH_GeometricGoo ? goo : throw new InvalidCastException($"{goo.TypeName} is no geometry");
             if (!Conversion.TryConvert(goo, type, out object value))

@@ -190,17 +190,17 @@ namespace Rhino.Geometry
         public static Polyline CreateInscribedPolygon(Circle circle, int sideCount) => RegularPolygon(circle, sideCount, 1.0);
 
         /// <summary>Regular polygon whose sides touch the circle (vertices at radius r / cos(π/n)), the first
-        /// vertex on the circle's X axis; closed (sideCount + 1 points). Null for fewer than 3 sides or an
-        /// invalid circle.</summary>
+        /// side touching it on the circle's X axis (first vertex at -π/n); closed (sideCount + 1 points).
+        /// Null for fewer than 3 sides or an invalid circle.</summary>
         public static Polyline CreateCircumscribedPolygon(Circle circle, int sideCount) =>
-            RegularPolygon(circle, sideCount, sideCount >= 3 ? 1.0 / Math.Cos(Math.PI / sideCount) : 1.0);
+            RegularPolygon(circle, sideCount, sideCount >= 3 ? 1.0 / Math.Cos(Math.PI / sideCount) : 1.0, -Math.PI / sideCount);
 
-        private static Polyline RegularPolygon(Circle circle, int sideCount, double radiusFactor)
+        private static Polyline RegularPolygon(Circle circle, int sideCount, double radiusFactor, double start = 0)
         {
             if (sideCount < 3 || !circle.IsValid) return null;
             var scaled = new Circle(circle.Plane, circle.Radius * radiusFactor);
             var polygon = new Polyline(sideCount + 1);
-            for (int i = 0; i < sideCount; i++) polygon.Add(scaled.PointAt(2.0 * Math.PI * i / sideCount));
+            for (int i = 0; i < sideCount; i++) polygon.Add(scaled.PointAt(start + 2.0 * Math.PI * i / sideCount));
             polygon.Add(polygon[0]);
             return polygon;
         }
