@@ -110,7 +110,8 @@ namespace GraphicStatics3D.Tests
             var cubes = new List<Brep> { Box(0, 0, 0, 2, 2, 2), Box(3, 0, 0, 5, 2, 2), Box(6, 0, 0, 8, 2, 2) };
             var c = Host.Solve(new SubdividePolyhedra(), cubes, new List<int> { 2, 0 }, new List<int> { 1, 2 }, false);
             var cells = c.Out<Brep>(0);
-            Assert.Same(cubes[1], cells[0]);
+            Cells(cells.Take(1), (1, 8));
+            Near(3, 0, 0, cells[0].GetBoundingBox(true).Min);
             // Level 1: one square pyramid per face (6 × 8/6). Level 2: each of those 5-faced
             // pyramids splits again per face, 6 × 5 = 30 cells of 8/30.
             Cells(cells.Skip(1).Take(6), (6, 8 / 6.0));
@@ -133,7 +134,8 @@ namespace GraphicStatics3D.Tests
 
             // One point inside cannot split: the box comes back whole.
             var one = Host.Solve(new SubdivideWithPoints(), box, pts.Skip(1).ToList(), true).Out<Brep>(0);
-            Assert.Same(box, one.Single());
+            Cells(one, (1, 2));
+            Assert.Equal(6, one[0].Faces.Count);
         }
 
         [Fact]
