@@ -36,9 +36,9 @@ namespace GraphicStatics3D
             pManager.AddTextParameter("Url", "url", "Url link for the block (Optional)", GH_ParamAccess.item);
             pManager.AddTextParameter("Url Tag", "urlT", "Url tag for the block (Optional)", GH_ParamAccess.item);
 
-            // Block objects, block attributes, layer path, description, url and url tag may be
+            // Object attributes, block attributes, layer path, description, url and url tag may be
             // left unconnected.
-            pManager[2].Optional = true;
+            pManager[3].Optional = true;
             pManager[6].Optional = true;
             pManager[7].Optional = true;
             pManager[8].Optional = true;
