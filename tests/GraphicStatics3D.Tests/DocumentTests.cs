@@ -27,6 +27,12 @@ namespace GraphicStatics3D.Tests
             return p;
         }
 
+        /// <summary>The plain values of a tree output, branch by branch.</summary>
+        private static List<List<T>> Branches<T>(GH_Component c, int output) =>
+            c.Params.Output[output].VolatileData.Branches.Select(b => b.Select(g => (T)g.ScriptVariable()).ToList()).ToList();
+
+        private static void Near(Point3d expected, Point3d actual) => Assert.True(expected.DistanceTo(actual) < 1e-9, $"expected {expected}, got {actual}");
+
         private static readonly Line L1 = new Line(new Point3d(0, 0, 0), new Point3d(4, 0, 0));
 
         [Fact]
@@ -102,6 +108,114 @@ namespace GraphicStatics3D.Tests
             var again = Host.Solve(new BakeBlocks(), true, "b", new object[] { L1 }, null, Plane.WorldXY, Plane.WorldXY);
             Assert.Equal(new[] { "'b' block name already exists. New block will not be created." }, Messages(again, GH_RuntimeMessageLevel.Error));
             Assert.Equal(2, Objects(doc).Count);
+        }
+
+        [Fact]
+        public void ReadObjectAttributesReturnsWhatWasBaked()
+        {
+            var doc = NewDoc();
+            Host.Solve(new BakeObjects2(), true, new object[] { new Point3d(1, 2, 3), L1 }, new[] { Attrs("Walls", "w1", Color.Red), Attrs("", "w2", Color.Lime, 7) }, "Top");
+            var ids = Objects(doc).Select(o => o.Id).ToList();
+            var c = Host.Solve(new ReadAttributes(), ids);
+            Assert.Equal(new[] { "w1", "w2" }, c.Out<string>(0));
+            Assert.Equal(new[] { "", "" }, c.Out<string>(1));
+            Assert.Equal(new[] { "Walls", "Top" }, c.Out<string>(2));
+            Assert.Equal(new[] { "Top::Walls", "Top" }, c.Out<string>(3));
+            Assert.Equal(new[] { "Point", "Curve" }, c.Out<string>(4));
+            Assert.Equal(new[] { true, true }, c.Out<bool>(5));
+            Assert.Equal(new[] { Color.Red, Color.Lime }, c.Out<Color>(6));
+            Assert.Equal(new[] { Color.Blue, Color.Blue }, c.Out<Color>(7));
+            // A colour source of 7 is capped at 3 (from parent).
+            Assert.Equal(new[] { 1, 3 }, c.Out<int>(8));
+            Assert.Equal(new[] { 2, 2, 3, 3 }, c.Out<int>(9).Concat(c.Out<int>(10)));
+            Assert.Equal(new[] { 0.5, 0.5 }, c.Out<double>(11));
+            Assert.Equal(new[] { "k1", "k2", "k1", "k2" }, c.Out<string>(12));
+            Assert.Equal(new[] { "v1", "", "v1", "" }, c.Out<string>(13));
+
+            var bad = Host.Solve(new ReadAttributes(), Guid.NewGuid());
+            Assert.Equal(new[] { "Pease input a valid 'Id' from Referenced Geometry" }, bad.Warnings());
+            Assert.Equal(("Error", 0), (bad.Message, bad.Out(0).Count));
+        }
+
+        [Fact]
+        public void ReadBlockGeometryReturnsThePiecesWhereTheInstanceShowsThem()
+        {
+            var doc = BakeBlock();
+            var ids = Objects(doc).Select(o => o.Id).ToList();
+            var c = Host.Solve(new ReadBlockGeometry(), ids);
+            Assert.Equal(new[] { "B", "B" }, c.Out<string>(0));
+            Assert.Equal(new[] { "inst", "inst" }, c.Out<string>(1));
+            var geo = c.Out(2);
+            var line = (Line)geo[0];
+            Near(new Point3d(9, 0, 0), line.From);
+            Near(new Point3d(13, 0, 0), line.To);
+            Near(new Point3d(10, 1, 0), (Point3d)geo[1]);
+            // The second plane has X along world X and Y along world Z.
+            Near(new Point3d(-1, 10, 0), ((Line)geo[2]).From);
+            Near(new Point3d(0, 10, 1), (Point3d)geo[3]);
+            Assert.Equal(Enumerable.Repeat("piece", 4), c.Out<string>(3));
+            Assert.Equal(new[] { "Line", "Point", "Line", "Point" }, c.Out<string>(4));
+            Assert.Equal(Enumerable.Repeat(Color.Red, 4), c.Out<Color>(5));
+            Assert.Equal(Enumerable.Repeat("Parts", 4), c.Out<string>(6));
+            Assert.Equal(Enumerable.Repeat("Site::Parts", 4), c.Out<string>(7));
+            var planes = c.Out<Plane>(8);
+            Near(new Point3d(0, 10, 0), planes[1].Origin);
+            Assert.Equal(new Vector3d(0, -1, 0), planes[1].ZAxis);
+            var box = c.Out<Box>(9)[0];
+            Assert.Equal((4.0, 1.0, 0.0), (box.X.Length, box.Y.Length, box.Z.Length));
+            Assert.Equal(new[] { true, true }, c.Out<bool>(10));
+            Assert.Equal(new[] { "k1", "k2", "k1", "k2" }, c.Out<string>(11));
+
+            var none = Host.Solve(new ReadBlockGeometry(), Guid.NewGuid());
+            Assert.Equal(new[] { "Algorithm couldn't find RhinoObject. Check ID." }, none.Warnings());
+            var id = doc.Objects.AddPoint(Point3d.Origin, null);
+            var notBlock = Host.Solve(new ReadBlockGeometry(), id);
+            Assert.Equal(new[] { "Algorithm couldn't convert InstanceObject. Check ID." }, Messages(notBlock, GH_RuntimeMessageLevel.Error));
+            Assert.Empty(notBlock.Out(0));
+        }
+
+        [Fact]
+        public void SearchBlocksFindsTheInstancesByNameLayerAndType()
+        {
+            var doc = BakeBlock();
+            var c = Host.Solve(new SearchBlocks(), true, "B", "Blocks", false, new[] { "LINE", "nothing" });
+            Assert.Equal(new[] { "B", "B" }, Branches<string>(c, 0).Select(b => b.Single()));
+            var lines = Branches<Line>(c, 2);
+            Assert.Equal(new[] { 1, 1 }, lines.Select(b => b.Count));
+            Near(new Point3d(9, 0, 0), lines[0][0].From);
+            Assert.Equal(Objects(doc).Select(o => o.Id.ToString()), Branches<string>(c, 13).SelectMany(b => b));
+            Assert.Equal(new[] { "Site::Parts" }, Branches<string>(c, 7)[1]);
+
+            // By a parent layer only with the full path; an unknown block name finds none, a blank one is an error.
+            Assert.Empty(Host.Solve(new SearchBlocks(), true, null, "Site", false).Out(0));
+            Assert.Equal(4, Host.Solve(new SearchBlocks(), true, null, "Site", true).Out(2).Count);
+            Assert.Empty(Host.Solve(new SearchBlocks(), true, "C").Out(0));
+            var blank = Host.Solve(new SearchBlocks(), true, new[] { "B", " " });
+            Assert.Equal(new[] { "Algorithm couldn't find InstanceObjects. Check input parameters." }, Messages(blank, GH_RuntimeMessageLevel.Error));
+            Assert.Empty(blank.Out(0));
+            Assert.Equal("Stopped", Host.Solve(new SearchBlocks(), false).Message);
+        }
+
+        [Fact]
+        public void SearchLayersFindsTheObjectsByLayerNameAndType()
+        {
+            var doc = BakeBlock();
+            Host.Solve(new BakeObject(), true, new object[] { new Point3d(5, 5, 5), L1 }, new[] { "p", "l" }, null, "Loose", null, "Site");
+            var c = Host.Solve(new Search_Layers(), true, new[] { "Site", "Nowhere" }, true, null, "Line");
+            var lines = Branches<Line>(c, 0);
+            Assert.Equal(new[] { 3, 0 }, lines.Select(b => b.Count));
+            Near(new Point3d(9, 0, 0), lines[0][0].From);
+            Assert.Equal(new[] { "piece", "piece", "l" }, Branches<string>(c, 1)[0]);
+            Assert.Equal(new[] { "Site::Parts", "Site::Parts", "Site::Loose" }, Branches<string>(c, 5)[0]);
+            var inst = Objects(doc).OfType<InstanceObject>().Select(o => o.Id.ToString());
+            Assert.Equal(inst.Concat(new[] { Objects(doc)[3].Id.ToString() }), Branches<string>(c, 7)[0]);
+
+            var byName = Host.Solve(new Search_Layers(), true, "Loose", false, "p", null, true);
+            Assert.Equal(new object[] { new Point3d(5, 5, 5) }, byName.Out(0));
+            Assert.Equal(new[] { "Point" }, byName.Out<string>(2));
+            Assert.Empty(Host.Solve(new Search_Layers(), true, "Blocks", false, null, null, false).Out(0));
+            var noLayers = Host.Solve(new Search_Layers(), true);
+            Assert.Equal(new[] { "There are no input layers" }, Messages(noLayers, GH_RuntimeMessageLevel.Error));
         }
     }
 }
