@@ -71,6 +71,7 @@ namespace Grasshopper.Kernel
                     if (target == typeof(double) && double.TryParse(s, System.Globalization.NumberStyles.Float, inv, out double ds)) { value = ds; return true; }
                     if (target == typeof(int) && double.TryParse(s, System.Globalization.NumberStyles.Float, inv, out double di)) { value = (int)Math.Round(di); return true; }
                     if (target == typeof(bool) && bool.TryParse(s, out bool bs)) { value = bs; return true; }
+                    if (target == typeof(Guid) && Guid.TryParse(s, out Guid gs)) { value = gs; return true; }
                     return false;
                 case Point3d p:
                     if (target == typeof(Vector3d)) { value = new Vector3d(p.X, p.Y, p.Z); return true; }

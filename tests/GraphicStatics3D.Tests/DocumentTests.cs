@@ -217,5 +217,87 @@ namespace GraphicStatics3D.Tests
             var noLayers = Host.Solve(new Search_Layers(), true);
             Assert.Equal(new[] { "There are no input layers" }, Messages(noLayers, GH_RuntimeMessageLevel.Error));
         }
+
+        /// <summary>A new document holding point "a" at (1,2,3) and line "b" on layer "Old", and an empty layer "New".</summary>
+        private static RhinoDoc TwoObjects()
+        {
+            var doc = NewDoc();
+            Host.Solve(new BakeObject(), true, new object[] { new Point3d(1, 2, 3), L1 }, new[] { "a", "b" }, null, "Old");
+            doc.Layers.Add(new Layer { Name = "New" });
+            return doc;
+        }
+
+        [Fact]
+        public void UpdateAttributesChangesTheObjectOrACopyOfIt()
+        {
+            var doc = TwoObjects();
+            var objs = Objects(doc);
+            Host.Solve(new UpdateAttributes(), true, objs[0].Id, Attrs("New", "renamed", Color.Red), false);
+            var at = objs[0].Attributes;
+            Assert.Equal(("New", "renamed", Color.Red, Color.Blue, ObjectColorSource.ColorFromObject, 2, 3, 0.5), (doc.Layers.FindIndex(at.LayerIndex).Name, at.Name, at.ObjectColor, at.PlotColor, at.ColorSource, at.LinetypeIndex, at.MaterialIndex, at.PlotWeight));
+            Assert.Equal(new[] { "v1", "" }, new[] { at.GetUserStrings()["k1"], at.GetUserStrings()["k2"] });
+
+            // A copy takes the change and the source keeps its own; an unknown layer is named and skipped.
+            var copy = Host.Solve(new UpdateAttributes(), true, objs[1].Id, Attrs("Gone", "copied", Color.Lime), true);
+            Assert.Equal(new[] { "Layer doesn't exist" }, Messages(copy, GH_RuntimeMessageLevel.Remark));
+            Assert.Equal("Warning", copy.Message);
+            var now = Objects(doc);
+            Assert.Equal(new[] { "renamed", "b", "copied" }, now.Select(o => o.Name));
+            Assert.Equal(new[] { "Old", "Old" }, now.Skip(1).Select(o => doc.Layers.FindIndex(o.Attributes.LayerIndex).Name));
+            Assert.Equal(Color.Lime, now[2].Attributes.ObjectColor);
+
+            var unknown = Host.Solve(new UpdateAttributes(), true, Guid.NewGuid(), new CustomObjectAttributes(), false);
+            Assert.Equal(new[] { "Algorithm couldn't find RhinoObject. Check ID." }, Messages(unknown, GH_RuntimeMessageLevel.Remark));
+            Assert.Equal("Error", unknown.Message);
+        }
+
+        [Fact]
+        public void UpdateLockLocksAndUnlocksTheObjectsWithTheseIds()
+        {
+            var doc = TwoObjects();
+            var objs = Objects(doc);
+            Host.Solve(new UpdateLock(), false, objs.Select(o => o.Id), true);
+            Assert.All(objs, o => Assert.False(o.Attributes.Locked));
+            Host.Solve(new UpdateLock(), true, objs.Select(o => o.Id), true);
+            Assert.All(objs, o => Assert.True(o.Attributes.Locked));
+            Host.Solve(new UpdateLock(), true, objs[1].Id, false);
+            Assert.Equal(new[] { true, false }, objs.Select(o => o.Attributes.Locked));
+            Assert.Equal(new[] { "No ID" }, Messages(Host.Solve(new UpdateLock(), true, Guid.Empty), GH_RuntimeMessageLevel.Remark));
+        }
+
+        [Fact]
+        public void UpdateTransformationAddsAMovedCopyOfAnObjectOrABlockInstance()
+        {
+            var doc = BakeBlock();
+            var inst = (InstanceObject)Objects(doc)[0];
+            var pt = doc.Objects.AddPoint(new Point3d(1, 2, 3), null);
+            var up = Transform.Translation(new Vector3d(0, 0, 5));
+            Host.Solve(new UpdateTransformation(), true, new[] { inst.Id, pt }, up);
+            var objs = Objects(doc);
+            Assert.Equal(5, objs.Count);
+            Near(new Point3d(1, 2, 3), ((Rhino.Geometry.Point)objs[2].Geometry).Location);
+            Near(new Point3d(1, 2, 8), ((Rhino.Geometry.Point)objs[4].Geometry).Location);
+            var moved = (InstanceObject)objs[3];
+            Assert.Equal(("B", "inst"), (moved.InstanceDefinition.Name, moved.Name));
+            Near(new Point3d(10, 0, 5), Moved(Point3d.Origin, moved.InstanceXform));
+
+            var none = Host.Solve(new UpdateTransformation(), true, pt);
+            Assert.Equal(new[] { "Transformation is invalid" }, Messages(none, GH_RuntimeMessageLevel.Remark));
+            Assert.Equal(5, Objects(doc).Count);
+        }
+
+        [Fact]
+        public void UpdateVisibilityHidesTheObjectsFoundOnALayer()
+        {
+            var doc = TwoObjects();
+            var found = Host.Solve(new Search_Layers(), true, "Old").Out<string>(7);
+            Host.Solve(new UpdateVisibility(), true, found, false);
+            Assert.All(Objects(doc), o => Assert.False(o.Visible));
+            Host.Solve(new UpdateVisibility(), true, found[0]);
+            Assert.Equal(new[] { true, false }, Objects(doc).Select(o => o.Visible));
+            var unknown = Host.Solve(new UpdateVisibility(), true, Guid.NewGuid(), true);
+            Assert.Equal(new[] { "Algorithm couldn't find RhinoObject. Check ID." }, Messages(unknown, GH_RuntimeMessageLevel.Remark));
+            Assert.Equal("Error", unknown.Message);
+        }
     }
 }
