@@ -603,7 +603,7 @@ namespace GraphicStatics3D
                 else
                 {
                     layers.Add(firstLayer);
-                    bool foundNext = false;
+                    bool foundNext = true;
                     int prevIndex = firstLayer.Index;
                     while (foundNext)
                     {

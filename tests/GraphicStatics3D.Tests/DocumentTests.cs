@@ -299,5 +299,90 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(new[] { "Algorithm couldn't find RhinoObject. Check ID." }, Messages(unknown, GH_RuntimeMessageLevel.Remark));
             Assert.Equal("Error", unknown.Message);
         }
+
+        [Fact]
+        public void LayerPathsAreRebuiltOnceAndEveryLayerOfANameIsSearched()
+        {
+            var doc = NewDoc();
+            // Empty and invalid segments of a path are dropped; a path baked twice makes no new layers.
+            var pt = new Point3d(1, 1, 1);
+            Host.Solve(new BakeObjects2(), true, pt, null, " A :: ::(x)::Mid ");
+            Host.Solve(new BakeObjects2(), true, pt, null, "A::Mid");
+            Host.Solve(new BakeObjects2(), true, pt, null, "B::Mid::Low");
+            Assert.Equal(new[] { "Default", "A", "A::Mid", "B", "B::Mid", "B::Mid::Low" }, doc.Layers.All.Select(l => l.FullPath));
+            Assert.Equal(new[] { 2, 2, 5 }, Objects(doc).Select(o => o.Attributes.LayerIndex));
+
+            // Every layer named Mid is searched, with its children and theirs when the path is asked for.
+            Assert.Equal(2, Host.Solve(new Search_Layers(), true, "Mid", false).Out(0).Count);
+            Assert.Equal(3, Host.Solve(new Search_Layers(), true, "Mid", true).Out(0).Count);
+            Assert.Single(Host.Solve(new Search_Layers(), true, "B", true).Out(0));
+
+            // Bake Object: a parent name alone is the layer, a blank name is none (the current layer),
+            // the last name is repeated, and without object colours the colour is the layer's.
+            Host.Solve(new BakeObject(), true, new object[] { pt, pt }, "p", null, " ", null, "B");
+            Host.Solve(new BakeObject(), true, pt, null, null, "  ");
+            var baked = Objects(doc).Skip(3).ToList();
+            Assert.Equal(new[] { ("p", 3), ("p", 3), ("", 0) }, baked.Select(o => (o.Name, o.Attributes.LayerIndex)));
+            Assert.All(baked, o => Assert.Equal(ObjectColorSource.ColorFromLayer, o.Attributes.ColorSource));
+        }
+
+        [Fact]
+        public void AttributesAreCheckedAndTheirUnsetValuesKeepTheDefaults()
+        {
+            // A blank key is dropped, which would shift the values, so nothing is output.
+            var blank = Host.Solve(new Attributes(), null, null, null, null, null, null, null, null, null, new[] { "k", " " }, new[] { "1", "2" });
+            Assert.Equal(new[] { "Some userKeys were null or empty" }, blank.Warnings());
+            Assert.Empty(blank.Out(0));
+
+            // A negative colour source is mirrored; keys are trimmed.
+            var a = Host.Solve(new Attributes(), null, null, null, null, null, -2, null, null, null, new[] { " k " }, new[] { "1" }).Out<CustomObjectAttributes>(0).Single();
+            Assert.Equal((2, "k"), (a.ColourSource, a.UserKeys.Single()));
+
+            // Unset (negative) linetype, material and plot weight and a colour source past 3 keep the
+            // defaults; missing user values repeat the last; a layer not yet in the table is added.
+            var doc = NewDoc();
+            var layer = new Layer { Name = "Fresh" };
+            var at = AA_Document.CreateObjectAttributes(doc, layer, " n ", Color.Empty, Color.Red, 4, -1, -1, 0, new List<string> { "a", " ", "c" }, new List<string> { "x" });
+            Assert.Equal(("n", Color.Black, Color.Red, ObjectColorSource.ColorFromLayer, -1, -1, 0.0, 1), (at.Name, at.ObjectColor, at.PlotColor, at.ColorSource, at.LinetypeIndex, at.MaterialIndex, at.PlotWeight, at.LayerIndex));
+            Assert.Equal("Fresh", doc.Layers.FindIndex(1).Name);
+            var us = at.GetUserStrings();
+            Assert.Equal(new[] { "a", "c" }, us.AllKeys);
+            Assert.Equal(new[] { "x", "x" }, new[] { us["a"], us["c"] });
+        }
+
+        [Fact]
+        public void BakedGeometryIsReadBackAsItsGrasshopperTypeAndFilteredByIt()
+        {
+            var doc = NewDoc();
+            var xy = Plane.WorldXY;
+            var geo = new object[]
+            {
+                new Circle(xy, 2), new Arc(xy, 2, Math.PI / 2), new Rectangle3d(xy, new Interval(0, 2), new Interval(0, 1)),
+                new Box(xy, new Interval(0, 1), new Interval(0, 1), new Interval(0, 1)), Mesh.CreateFromBox(new Box(xy, new Interval(0, 1), new Interval(0, 1), new Interval(0, 1)), 1, 1, 1),
+                new Point3d(0, 0, 0), L1,
+            };
+            Host.Solve(new BakeObject(), true, geo, null, null, "All");
+            Assert.Equal(7, Objects(doc).Count);
+            Assert.Equal(new[] { "Circle", "Arc", "Curve", "Brep", "Mesh", "Point", "Line" }, Host.Solve(new Search_Layers(), true, "All").Out<string>(2));
+            Assert.Equal(new[] { "Circle", "Arc", "Curve", "Mesh", "Line" }, Host.Solve(new Search_Layers(), true, "All", false, null, new[] { "mesh", "curve", "Curve" }).Out<string>(2));
+            var circle = (Circle)Host.Solve(new Search_Layers(), true, "All", false, null, "circle").Out(0).Single();
+            Assert.Equal(2, circle.Radius, 12);
+        }
+
+        [Fact]
+        public void BlocksAreFilteredByTheUnionOfLayersAndPlacedOnlyAtValidPlanes()
+        {
+            var doc = BakeBlock();
+            // Without attributes the pieces and the instances go on the parent layer; an invalid plane places nothing.
+            Host.Solve(new BakeBlocks(), true, "C", new object[] { L1 }, null, Plane.WorldXY, new[] { Plane.Unset, Plane.WorldXY }, null, "Other");
+            var c = doc.InstanceDefinitions.Find("C").GetReferences(0).Single();
+            Assert.Equal("Other", doc.Layers.FindIndex(c.Attributes.LayerIndex).Name);
+            Assert.Equal(3, Objects(doc).Count);
+
+            // Each instance once, in document order, whichever layer matched it.
+            var ids = Host.Solve(new SearchBlocks(), true, null, new[] { "Other", "Blocks", "Other" }).Out<string>(13);
+            Assert.Equal(Objects(doc).Select(o => o.Id.ToString()), ids);
+            Assert.Single(Host.Solve(new SearchBlocks(), true, "C").Out(0));
+        }
     }
 }
