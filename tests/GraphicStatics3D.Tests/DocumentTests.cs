@@ -10,7 +10,11 @@ using Xunit;
 
 namespace GraphicStatics3D.Tests
 {
-    /// <summary>Area K: the Rhino document components (attributes, bake, blocks, layers, updates) and the AA_Document rules they rest on.</summary>
+    [CollectionDefinition("Rhino document", DisableParallelization = true)]
+    public class RhinoDocumentCollection { }
+
+    /// <summary>Area K: the Rhino document components (attributes, bake, blocks, layers, updates) and the AA_Document rules they rest on.
+    /// The tests replace the one active document, so they run apart from other tests.</summary>
     [Collection("Rhino document")]
     public class DocumentTests
     {
@@ -62,19 +66,20 @@ namespace GraphicStatics3D.Tests
         public void AttributesPadTheMissingUserValuesAndBakeObjectV2UsesThem()
         {
             var doc = NewDoc();
-            var attr = Host.Solve(new Attributes(), " Walls ", "w1", Color.Olive, Color.Red, Color.Blue, 1, 2, 3, 0.5, new[] { "k1", "k2" }, new[] { "v1" });
-            Assert.Equal(new[] { "Warning: Number of userKeys and number of userValues don't match" }, Messages(attr, GH_RuntimeMessageLevel.Remark));
-            var a = attr.Out<CustomObjectAttributes>(0).Single();
+            var attr = Host.Solve(new Attributes(), new[] { " Walls ", "Roof" }, "w1", Color.Olive, Color.Red, Color.Blue, 1, 2, 3, 0.5, new[] { "k1", "k2" }, new[] { "v1" });
+            Assert.Equal(Enumerable.Repeat("Warning: Number of userKeys and number of userValues don't match", 2), Messages(attr, GH_RuntimeMessageLevel.Remark));
+            var attrs = attr.Out<CustomObjectAttributes>(0);
+            var a = attrs[0];
             Assert.Equal(("Walls", "w1", Color.Olive, Color.Red, Color.Blue, 1), (a.LayerName, a.ObjectName, a.LayerColour, a.ObjectColour, a.PlotColour, a.ColourSource));
             Assert.Equal(new[] { "v1", "" }, a.UserValues);
+            Assert.Equal("Roof", attrs[1].LayerName);
 
-            Host.Solve(new BakeObjects2(), true, new object[] { new Point3d(1, 2, 3), L1 }, a, "Top::Mid");
+            Host.Solve(new BakeObjects2(), true, new object[] { new Point3d(1, 2, 3), L1 }, attrs, "Top::Mid");
             var objs = Objects(doc);
-            Assert.Equal(2, objs.Count);
+            Assert.Equal(new[] { "Top::Mid::Walls", "Top::Mid::Roof" }, objs.Select(o => doc.Layers.FindIndex(o.Attributes.LayerIndex).FullPath));
             foreach (var o in objs)
             {
                 var at = o.Attributes;
-                Assert.Equal("Top::Mid::Walls", doc.Layers.FindIndex(at.LayerIndex).FullPath);
                 Assert.Equal(("w1", Color.Red, Color.Blue, ObjectColorSource.ColorFromObject, 2, 3, 0.5), (at.Name, at.ObjectColor, at.PlotColor, at.ColorSource, at.LinetypeIndex, at.MaterialIndex, at.PlotWeight));
                 var us = at.GetUserStrings();
                 Assert.Equal(new[] { "k1", "k2" }, us.AllKeys);
