@@ -224,7 +224,7 @@ namespace GraphicStatics3D
             // Offset mesh
             if (mesh.IsSolid) solid = false; //ignore if mesh is a solid
             // The offset is applied with a negated distance, so a positive distance moves the
-            // surface against the mesh normals.
+            // surface along the mesh normals.
             newMesh = mesh.Offset(-1 * distance, false);
             if (newMesh == null || !newMesh.IsValid || newMesh.Faces.Count < 1 || newMesh.Vertices.Count < 1) return false;
 

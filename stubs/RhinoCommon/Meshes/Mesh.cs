@@ -2,7 +2,7 @@
 // triangle/quad faces, optional per-vertex normals and colours, ngons). Topology (edges and
 // topology vertices) is computed from the faces; vertices at exactly the same location share one
 // topology vertex. Closest point works on the flat faces (a quad is split along its A-C diagonal)
-// and returns the flat face normal; offset moves each vertex along its vertex normal.
+// and returns the flat face normal; offset moves each vertex against its vertex normal.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -382,7 +382,7 @@ namespace Rhino.Geometry
         }
 
         /// <summary>
-        /// A copy whose vertices are moved by the distance along their vertex normals (computed when
+        /// A copy whose vertices are moved by the distance against their vertex normals (computed when
         /// the mesh has none); faces keep their order. With solidify the copy, the reversed original
         /// and walls along the naked edges make one closed shell.
         /// </summary>
@@ -393,7 +393,7 @@ namespace Rhino.Geometry
             if (!src.HasNormals) src.ComputeVertexNormals();
             var m = src.DuplicateMesh();
             for (int i = 0; i < m.V.Count; i++)
-                m.V[i] = ToF(P(i) + new Vector3d(src.N[i]) * distance);
+                m.V[i] = ToF(P(i) - new Vector3d(src.N[i]) * distance);
             m.Changed();
             if (!solidify) return m;
 
