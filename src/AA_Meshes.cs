@@ -254,7 +254,7 @@ namespace GraphicStatics3D
                     Vector3d backShiftVector = offsetCenter - shiftCenter;
                     // If the offset center already lies on the input plane, the back-shift vector
                     // has zero length and Unitize fails, so no shift is applied.
-                    double shiftDist = distance - backShiftVector.Length;
+                    double shiftDist = Math.Abs(distance) - backShiftVector.Length;
                     backShiftVector.Unitize();
                     backShiftVector *= shiftDist;
                     offsetCenter += backShiftVector;

@@ -100,13 +100,13 @@ namespace GraphicStatics3D.Tests
         }
 
         /// <summary>The unit square as two triangles that do not share their vertices, plus a face with a repeated corner.</summary>
-        private static Mesh Broken()
+        private static Mesh Broken(bool degenerate = true)
         {
             var m = new Mesh();
             foreach (var p in new[] { (0, 0), (1, 0), (1, 1), (0, 0), (1, 1), (0, 1) }) m.Vertices.Add(new Point3d(p.Item1, p.Item2, 0));
             m.Faces.AddFace(0, 1, 2);
             m.Faces.AddFace(3, 4, 5);
-            m.Faces.AddFace(0, 1, 1);
+            if (degenerate) m.Faces.AddFace(0, 1, 1);
             return m;
         }
 
@@ -154,20 +154,28 @@ namespace GraphicStatics3D.Tests
                 CubeBox(20, 22).ToBrep(),
                 Cube(40, 42),
                 SubD.CreateFromMesh(Cube(60, 62)),
+                Extrusion.Create(new Polyline(new[] { new Point3d(80, 80, 0), new Point3d(82, 80, 0), new Point3d(82, 82, 0), new Point3d(80, 82, 0), new Point3d(80, 80, 0) }).ToPolylineCurve(), 2, true),
+                CubeBox(100, 102).ToBrep().Faces[0],
             };
-            var points = new[] { new Point3d(5, 3, 0), new Point3d(21, 21, 25), new Point3d(41, 41, 39), new Point3d(63, 61, 61) };
+            var points = new[] { new Point3d(5, 3, 0), new Point3d(21, 21, 25), new Point3d(41, 41, 39), new Point3d(63, 61, 61), new Point3d(81, 85, 0), new Point3d(101, 101, 101) };
             var c = Host.Solve(new PullPointsToGeometry(), points, geometry);
             var pts = c.Out<Point3d>(0);
             Near(5, 0, 0, pts[0]);
             Near(21, 21, 22, pts[1]);
             Near(41, 41, 40, pts[2]);
             Near(62, 61, 61, pts[3]);
-            Assert.Equal(new[] { 3.0, 3, 1, 1 }, c.Out<double>(1));
-            Assert.Equal(new[] { 0, 1, 2, 3 }, c.Out<int>(2));
+            Near(81, 82, 0, pts[4]);
+            // A Brep face is pulled to as a surface: from the cube's centre, 1 away.
+            Assert.Equal(new[] { 3.0, 3, 1, 1, 3, 1 }, c.Out<double>(1));
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, c.Out<int>(2));
 
             // Points are geometry too, but none it can pull to.
             c = Host.Solve(new PullPointsToGeometry(), points, new Point3d(0, 0, 0));
             Assert.Equal(new[] { "Invalid input - geometries: you need to have at least one Curve, Surface, Exrtusion, Brep, Mesh, or SubD" }, c.Warnings());
+            Assert.Empty(c.Out(0));
+            // Beside a curve, a point is skipped even where it is nearer.
+            c = Host.Solve(new PullPointsToGeometry(), new Point3d(0, 0, 1), new object[] { new Point3d(0, 0, 0), new LineCurve(new Point3d(0, 0, 3), new Point3d(1, 0, 3)) });
+            Assert.Equal((1, 2.0), (c.Out<int>(2).Single(), c.Out<double>(1).Single()));
         }
 
         [Fact]
@@ -235,6 +243,90 @@ namespace GraphicStatics3D.Tests
             Assert.Equal((12, 8), (Of(drawn, "DrawCurve").Count, Of(drawn, "DrawPoint").Count));
 
             Assert.Equal(new[] { "Invalid input - SizeE" }, Host.Solve(new DisplayBrepElements(), cube, null, null, null, double.NaN).Warnings());
+        }
+    
+        [Fact]
+        public void MeshElementTagsFollowTheNumberOfFacesOnEachEdgeAndFaceLabelsSitAtTheCornerAverage()
+        {
+            // Three quads on the edge from 0 to 1 and a triangle beside the first quad (across the edge 2-3).
+            var m = new Mesh();
+            m.Vertices.AddVertices(new[] { new Point3d(0, 0, 0), new Point3d(0, 1, 0), new Point3d(1, 0, 0), new Point3d(1, 1, 0), new Point3d(-1, 0, 0),
+                new Point3d(-1, 1, 0), new Point3d(0, 0, 1), new Point3d(0, 1, 1), new Point3d(2, 0.5, 0) });
+            m.Faces.AddFace(0, 2, 3, 1);
+            m.Faces.AddFace(0, 1, 5, 4);
+            m.Faces.AddFace(0, 1, 7, 6);
+            m.Faces.AddFace(2, 8, 3);
+
+            Assert.True(AA_Meshes.DisplayMeshEdges(m, out var curves, out var mids, out var indices, out var tags, out var colours, out string msg));
+            var expected = Enumerable.Repeat("Naked Edge", 12).ToArray();
+            expected[1] = "Interior Edge";
+            expected[3] = "Manifold-3";
+            Assert.Equal(expected, tags);
+            Assert.Equal(Enumerable.Range(0, 12), indices);
+            Assert.Equal(new[] { Color.FromArgb(191, 48, 48), Color.FromArgb(204, 163, 82), Color.FromArgb(76, 76, 76) }, new[] { colours[0], colours[1], colours[3] });
+            Near(0, 0.5, 0, mids[3]);
+
+            Assert.True(AA_Meshes.DisplayMeshFaces(m, out var centres, out indices, out colours, out msg));
+            Near(0.5, 0.5, 0, centres[0]);
+            Near(4 / 3.0, 0.5, 0, centres[3]);
+
+            // Every vertex of the fan lies on a naked edge; none of the closed cube does.
+            Assert.True(AA_Meshes.DisplayMeshVertices(m, out var pts, out indices, out tags, out colours, out msg));
+            Assert.Equal(Enumerable.Repeat("Naked Vertex", 9), tags);
+            Assert.True(AA_Meshes.DisplayMeshVertices(Cube(0, 2), out pts, out indices, out tags, out colours, out msg));
+            Assert.Equal(Enumerable.Repeat("Interior Vertex", 8), tags);
+            Assert.Equal(Enumerable.Repeat(Color.FromArgb(48, 191, 167), 8), colours);
+
+            Assert.False(AA_Meshes.DisplayMeshEdges(new Mesh(), out curves, out mids, out indices, out tags, out colours, out msg));
+            Assert.Equal("Invalid input mesh", msg);
+        }
+
+        [Fact]
+        public void FixInvalidMeshLeavesValidMeshesAloneAndRemarksWhatItCannotMend()
+        {
+            // Valid, though its triangles share no vertex: left as it is.
+            var m = Broken(false);
+            Assert.True(AA_Meshes.FixInvalidMesh(ref m, true, true, true, true));
+            Assert.Equal(6, m.Vertices.Count);
+            m = null;
+            Assert.False(AA_Meshes.FixInvalidMesh(ref m, true, true, true, true));
+
+            // Only a degenerate face: nothing valid is left, and the component still outputs the mesh.
+            var line = new Mesh();
+            line.Vertices.AddVertices(new[] { new Point3d(0, 0, 0), new Point3d(1, 0, 0) });
+            line.Faces.AddFace(0, 1, 1);
+            var c = Host.Solve(new FixInvalidMeshes(), line);
+            Assert.Equal(new[] { "Unable to fix invalid mesh" }, c.RuntimeMessages(GH_RuntimeMessageLevel.Remark));
+            Assert.Equal(0, c.Out<Mesh>(0).Single().Faces.Count);
+        }
+
+        [Fact]
+        public void OffsetMeshWithoutIterationsMovesTheVerticesAlongTheirNormalsAndANegativeOffsetGoesIn()
+        {
+            double a = 1 / Math.Sqrt(3);
+            var cube = Host.Solve(new OffsetMesh(), Cube(0, 2), 1.0, true, 0).Out<Mesh>(0).Single();
+            foreach (var v in cube.Vertices)
+                foreach (double x in new[] { v.X, v.Y, v.Z }) Assert.True(Math.Abs(x + a) < 1e-6 || Math.Abs(x - 2 - a) < 1e-6, $"{v}");
+
+            // A negative offset goes inwards, and the iterations bring the face planes in by 0.5 (not out).
+            cube = Host.Solve(new OffsetMesh(), Cube(0, 2), -0.5).Out<Mesh>(0).Single();
+            foreach (var v in cube.Vertices)
+                foreach (double x in new[] { v.X, v.Y, v.Z }) Assert.True(Math.Abs(x - 0.5) < 1e-5 || Math.Abs(x - 1.5) < 1e-5, $"{v}");
+
+            Assert.Equal(new[] { "Invalid input - Offset" }, Host.Solve(new OffsetMesh(), Cube(0, 2), double.NaN).Warnings());
+        }
+
+        [Theory]
+        [InlineData(0.0, 1, false, 3.96)]    // strength raised to 0.01
+        [InlineData(5.0, 1, false, 0)]       // strength lowered to 1
+        [InlineData(1.0, -3, false, 4)]      // no iterations
+        [InlineData(0.5, 1, true, 2)]        // (1, 1, 2) pulled back up onto the tent
+        public void MeshSmoothClampsStrengthAndIterationsAndCanKeepVerticesOnTheMesh(double strength, int iterations, bool onMesh, double z)
+        {
+            var tent = Grid(2, 2, (i, j) => i == 1 && j == 1 ? 4 : 0);
+            var p = new Point3d(Host.Solve(new MeshSmooth(), tent, iterations, strength, onMesh, true).Out<Mesh>(0).Single().Vertices[4]);
+            if (onMesh) Assert.True(p.Z > z && tent.ClosestPoint(p).DistanceTo(p) < 1e-6, $"{p}");
+            else Assert.Equal((1.0, 1.0, z), (p.X, p.Y, Math.Round(p.Z, 5)));
         }
     }
 }
