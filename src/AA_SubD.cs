@@ -88,7 +88,7 @@ namespace GraphicStatics3D
                 Point3dList controlPts = new Point3dList();
                 for (int i = 0; i < subd.Vertices.Count; i++)
                 {
-                    SubDVertex subdV = subd.Vertices.Find(i);
+                    SubDVertex subdV = subd.Vertices.Find(i + 1);
                     // Index 0 is looked up through First instead of Find. Find(0) is not used for
                     // the first element in any of these loops.
                     if (i == 0)
@@ -100,7 +100,7 @@ namespace GraphicStatics3D
                 }
                 for (int i = 0; i < newSubD.Vertices.Count; i++)
                 {
-                    SubDVertex subdV = newSubD.Vertices.Find(i);
+                    SubDVertex subdV = newSubD.Vertices.Find(i + 1);
                     if (i == 0)
                         subdV = newSubD.Vertices.First;
                     if (subdV == null || subdV.ControlNetPoint == Point3d.Unset ||
@@ -110,7 +110,7 @@ namespace GraphicStatics3D
                     // assumes the offset moves points less than the spacing between neighbouring
                     // vertices; otherwise tags land on the wrong vertex.
                     int currentIndex = controlPts.ClosestIndex(subdV.ControlNetPoint);
-                    SubDVertex originalV = subd.Vertices.Find(currentIndex);
+                    SubDVertex originalV = subd.Vertices.Find(currentIndex + 1);
                     if (currentIndex == 0)
                         originalV = subd.Vertices.First;
                     if (originalV == null || originalV.ControlNetPoint == Point3d.Unset ||
@@ -123,7 +123,7 @@ namespace GraphicStatics3D
                 controlPts.Clear();
                 for (int i = 0; i < subd.Edges.Count; i++)
                 {
-                    SubDEdge subdV = subd.Edges.Find(i);
+                    SubDEdge subdV = subd.Edges.Find(i + 1);
                     if (i == 0)
                         subdV = subd.Edges.First();
                     if (subdV == null || subdV.ControlNetLine == Line.Unset ||
@@ -135,14 +135,14 @@ namespace GraphicStatics3D
                 }
                 for (int i = 0; i < newSubD.Edges.Count; i++)
                 {
-                    SubDEdge subdV = newSubD.Edges.Find(i);
+                    SubDEdge subdV = newSubD.Edges.Find(i + 1);
                     if (i == 0)
                         subdV = newSubD.Edges.First();
                     if (subdV == null || subdV.ControlNetLine == Line.Unset ||
                        subdV.ControlNetLine.IsValid == false)
                         continue;
                     int currentIndex = controlPts.ClosestIndex(subdV.ControlNetLine.PointAt(0.5));
-                    SubDEdge originalV = subd.Edges.Find(currentIndex);
+                    SubDEdge originalV = subd.Edges.Find(currentIndex + 1);
                     
                     if (originalV == null || originalV.ControlNetLine == Line.Unset ||
                        originalV.ControlNetLine.IsValid == false)

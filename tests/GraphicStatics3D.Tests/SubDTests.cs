@@ -42,18 +42,159 @@ namespace GraphicStatics3D.Tests
         private static Brep Cell(double x0, double x1) => new BoundingBox(new Point3d(x0, 0, 0), new Point3d(x1, 2, 2)).ToBrep();
 
         [Fact]
+        public void SetSubDEdgesCreasesTheGivenEdgesOfACopyAndLeavesTheOthers()
+        {
+            // Edge 1 joins vertices 1-2, edge 2 vertices 2-3. The first crease at a vertex makes it a
+            // Corner, a second one (counted before) a Dart. One flag serves every id.
+            var cube = Cube();
+            var c = Host.Solve(new SetSubDEdges(), new List<SubD> { cube, Cube(1, 5) }, new List<int> { 1, 2 }, true);
+            var outs = c.Out<SubD>(0);
+            Assert.Equal(2, outs.Count);
+            Assert.All(outs, s => Assert.Equal(("CDCSSSSS", "CCSSSSSSSSSS"), (VertexTags(s), EdgeTags(s))));
+            Assert.Equal(("SSSSSSSS", "SSSSSSSSSSSS"), (VertexTags(cube), EdgeTags(cube)));
+
+            // No ids: the SubD passes through with a remark. Ids all out of range: a warning, no output.
+            var none = Host.Solve(new SetSubDEdges(), cube, null, true);
+            Assert.Same(cube, none.Out<SubD>(0).Single());
+            Assert.Equal(new[] { "Invalid input - Identifiers" }, none.RuntimeMessages(GH_RuntimeMessageLevel.Remark));
+            var outside = Host.Solve(new SetSubDEdges(), cube, new List<int> { 0, 13 }, true);
+            Assert.Equal(new[] { "Invalid operation: Not enough valid edge indices" }, outside.Warnings());
+            Assert.Empty(outside.Out(0));
+        }
+
+        [Fact]
+        public void SetSubDVerticesMakesTheGivenVerticesCornersOrSmooth()
+        {
+            // Vertex 8 (edges 7, 8, 10) becomes a Corner and creases its edges; vertex 7 then goes
+            // Smooth and smooths its edges 6, 7, 11, undoing edge 7.
+            var c = Host.Solve(new SetSubDVertices(), new List<SubD> { Cube(), Cube(1, 5) }, new List<int> { 8, 7 }, new List<bool> { true, false });
+            var outs = c.Out<SubD>(0);
+            Assert.Equal(2, outs.Count);
+            Assert.All(outs, s => Assert.Equal(("SSSSSSSC", "SSSSSSSCSCSS"), (VertexTags(s), EdgeTags(s))));
+
+            var outside = Host.Solve(new SetSubDVertices(), Cube(), new List<int> { 9 }, true);
+            Assert.Equal(new[] { "Invalid operation: Not enough valid vertex indices" }, outside.Warnings());
+            Assert.Empty(outside.Out(0));
+        }
+
+        [Fact]
+        public void OffsetSubDMovesTheControlNetAndKeepsTheTags()
+        {
+            // The last vertex made a Corner first (edges 7, 8, 10 creased), as a user would wire it.
+            var tagged = Host.Solve(new SetSubDVertices(), new List<SubD> { Cube(), Cube(2, 10) }, 8, true).Out<SubD>(0);
+            var c = Host.Solve(new OffsetSubD(), tagged);
+            var outs = c.Out<SubD>(0);
+            Assert.Equal(2, outs.Count);
+            // A positive distance goes against the outward normals; the 50 default iterations bring
+            // every face to 1 from its plane: a cube of edge 2 (float vertices).
+            for (int k = 0; k < 2; k++)
+            {
+                var s = outs[k];
+                Assert.Equal((8, 12, 6), (s.Vertices.Count, s.Edges.Count, s.Faces.Count));
+                var original = tagged[k].Vertices.ToList();
+                for (int i = 0; i < 8; i++)
+                {
+                    var p = original[i].ControlNetPoint;
+                    var cx = 10 * k;
+                    Near(cx + Math.Sign(p.X - cx), Math.Sign(p.Y), Math.Sign(p.Z), s.Vertices.Find(i + 1).ControlNetPoint, 1e-5);
+                }
+                Assert.Equal(("SSSSSSSC", "SSSSSSCCSCSS"), (VertexTags(s), EdgeTags(s)));
+            }
+
+            var nan = Host.Solve(new OffsetSubD(), Cube(), double.NaN);
+            Assert.Equal(new[] { "Invalid input - Offset" }, nan.Warnings());
+            Assert.Empty(nan.Out(0));
+        }
+
+        [Fact]
+        public void PullPointsToSubDsGivesTheNearestPointDistanceIndexAndNormal()
+        {
+            // Cubes of edge 2 round the origin and round (5, 0, 0).
+            var subds = new List<SubD> { Cube(1), Cube(1, 5) };
+            var pts = new List<Point3d> { new Point3d(0, 0, 3), new Point3d(7, 0, 0.5), new Point3d(3, 0.2, 0) };
+            var c = Host.Solve(new PullPointsToSubDs(), pts, subds);
+            var on = c.Out<Point3d>(0);
+            Near(0, 0, 1, on[0]);
+            Near(6, 0, 0.5, on[1]);
+            Near(4, 0.2, 0, on[2]);
+            Assert.Equal(new[] { 2.0, 1, 1 }, c.Out<double>(1).Select(d => Math.Round(d, 9)));
+            Assert.Equal(new[] { 0, 1, 1 }, c.Out<int>(2));
+            Assert.Equal(new[] { new Vector3d(0, 0, 1), new Vector3d(1, 0, 0), new Vector3d(-1, 0, 0) }, c.Out<Vector3d>(3));
+
+            // An empty SubD in the list: a warning and no output.
+            var bad = Host.Solve(new PullPointsToSubDs(), pts, new List<SubD> { Cube(1), new SubD() });
+            Assert.Equal(new[] { "Invalid input - an item in the list of SubDs" }, bad.Warnings());
+            Assert.Empty(bad.Out(0));
+        }
+
+        [Fact]
+        public void DisplaySubdElementsDrawsTheFacesEdgesVerticesAndTheirLabels()
+        {
+            // The cube of edge 4 with vertex 8 a Corner and its edges 7, 8, 10 creased.
+            var cube = Host.Solve(new SetSubDVertices(), Cube(), 8, true).Out<SubD>(0)[0];
+            var c = Host.Solve(new DisplaySubdElements(), cube, null, 0.5);
+            // The clipping box grows by a fifth of the diagonal 4√3 on every side.
+            double g = 2 + 0.8 * Math.Sqrt(3);
+            Near(-g, -g, -g, c.ClippingBox.Min);
+            Near(g, g, g, c.ClippingBox.Max);
+
+            var drawn = Draw(c);
+            Assert.Equal("DrawMeshFalseColors" + string.Concat(Enumerable.Repeat(" DrawPoint", 8)) + string.Concat(Enumerable.Repeat(" DrawCurve", 12))
+                + string.Concat(Enumerable.Repeat(" Draw3dText", 26)), string.Join(" ", drawn.Select(d => d.Kind)));
+            var mesh = (Mesh)drawn[0].Args[0];
+            Assert.Equal((8, 6), (mesh.Vertices.Count, mesh.Faces.Count));
+            Assert.All(mesh.VertexColors, col => Assert.Equal(Color.FromArgb(100, 207, 226, 230), col));
+
+            // Points: the smooth ones size 5, the corner 8, each in its tag's colour.
+            var points = drawn.Skip(1).Take(8).Select(d => d.Args).ToList();
+            Assert.Equal(new[] { 5, 5, 5, 5, 5, 5, 5, 8 }, points.Select(a => (int)a[2]));
+            Assert.Equal(Color.FromArgb(48, 191, 167), points[0][3]);
+            Assert.Equal(Color.FromArgb(48, 120, 191), points[7][3]);
+            Near(2, -2, 2, (Point3d)points[7][0]);
+            // Curves: one pixel over the default for smooth edges (yellow), two for creases (red).
+            var curves = drawn.Skip(9).Take(12).Select(d => d.Args).ToList();
+            Assert.Equal(new[] { 2, 2, 2, 2, 2, 2, 3, 3, 2, 3, 2, 2 }, curves.Select(a => (int)a[2]));
+            Assert.Equal(Color.FromArgb(191, 167, 48), curves[0][1]);
+            Assert.Equal(Color.FromArgb(191, 48, 48), curves[6][1]);
+            var e10 = (Curve)curves[9][0];
+            Near(2, -2, 2, e10.PointAtStart);
+            Near(-2, -2, 2, e10.PointAtEnd);
+
+            // Labels: faces at their centres (height 0.5), then edges at their midpoints, then vertices.
+            var texts = drawn.Skip(21).Select(d => d.Args).ToList();
+            Assert.Equal(new[] { "F: 1", "F: 2" }, texts.Take(2).Select(a => (string)a[0]));
+            Near(-2, 0, 0, ((Plane)texts[0][2]).Origin);
+            Assert.Equal(0.5, (double)texts[0][3]);
+            Assert.Equal("E: 10, Crease", texts[15][0]);
+            Near(0, -2, 2, ((Plane)texts[15][2]).Origin);
+            Assert.Equal(0.25, (double)texts[15][3]);
+            Assert.Equal(new[] { "  V: 1, Smooth", "  V: 8, Corner" }, new[] { texts[18][0], texts[25][0] });
+
+            // Only the vertices asked for: no mesh, no curves, 8 labels.
+            var onlyV = Draw(Host.Solve(new DisplaySubdElements(), cube, false, null, false));
+            Assert.Equal(16, onlyV.Count);
+            Assert.Equal(8, onlyV.Count(d => d.Kind == "DrawPoint"));
+
+            // A size that is not a number stops the solve with a warning and draws nothing.
+            var nan = Host.Solve(new DisplaySubdElements(), cube, null, null, null, double.NaN);
+            Assert.Equal(new[] { "Invalid input - SizeE" }, nan.Warnings());
+            Assert.Empty(Draw(nan));
+        }
+
+        [Fact]
         public void GenerateForm3DSubDJoinsTheNodeAndEdgeMeshesOfASolvedDiagramIntoOneSubD()
         {
-            // Two box cells sharing a face: 2 inner nodes and 11 form edges (1 inner, 10 outer).
-            var gs = Host.Solve(new ConstructorForceD(), new List<Brep> { Cell(0, 2), Cell(2, 5) }).Out(0);
+            // Two box cells sharing a face: 2 inner nodes and 11 form edges (1 inner, 10 outer);
+            // serial, so that the nodes keep their order.
+            var gs = Host.Solve(new ConstructorForceD(), new List<Brep> { Cell(0, 2), Cell(2, 5) }, false).Out(0);
             var solved = Host.Solve(new FormSolver(), gs, null, true).Out(0);
             var c = Host.Solve(new GenerateForm3DSubD(), solved);
             Assert.Equal("", c.Message);
 
             // One node mesh per node branch: a box-shaped knot of 48 quads open where its 6 edges meet it.
             var pos = c.Out<Point3d>(3);
-            Near(3.5, 1, 1, pos[0]);
-            Near(1, 1, 1, pos[1]);
+            Near(1, 1, 1, pos[0]);
+            Near(3.5, 1, 1, pos[1]);
             var nodes = c.Out<Mesh>(1);
             Assert.All(nodes, m => Assert.Equal((56, 48), (m.Vertices.Count, m.Faces.Count)));
             Assert.Equal(new[] { "{0}", "{1}" }, c.Params.Output[1].VolatileData.Paths.Select(p => p.ToString()));
