@@ -19,8 +19,9 @@ namespace GraphicStatics3D.Tests
             return SubD.CreateFromMesh(Mesh.CreateFromBox(box, 1, 1, 1));
         }
 
-        private static string VertexTags(SubD s) => string.Concat(s.Vertices.Select(v => v.Tag.ToString()[0]));
-        private static string EdgeTags(SubD s) => string.Concat(s.Edges.Select(e => e.Tag.ToString()[0]));
+        /// <summary>Tags by id: U Unset, S Smooth, C Crease, K Corner, D Dart (edges: X SmoothX), ? any other value.</summary>
+        private static string VertexTags(SubD s) => string.Concat(s.Vertices.Select(v => (int)v.Tag < 5 ? "USCKD"[(int)v.Tag] : '?'));
+        private static string EdgeTags(SubD s) => string.Concat(s.Edges.Select(e => (int)e.Tag < 4 ? "USCX"[(int)e.Tag] : '?'));
 
         private static void Near(double x, double y, double z, Point3d actual, double tol = 1e-9) =>
             Assert.True(new Point3d(x, y, z).DistanceTo(actual) < tol, $"expected {x},{y},{z}, got {actual}");
@@ -50,7 +51,7 @@ namespace GraphicStatics3D.Tests
             var c = Host.Solve(new SetSubDEdges(), new List<SubD> { cube, Cube(1, 5) }, new List<int> { 1, 2 }, true);
             var outs = c.Out<SubD>(0);
             Assert.Equal(2, outs.Count);
-            Assert.All(outs, s => Assert.Equal(("CDCSSSSS", "CCSSSSSSSSSS"), (VertexTags(s), EdgeTags(s))));
+            Assert.All(outs, s => Assert.Equal(("KDKSSSSS", "CCSSSSSSSSSS"), (VertexTags(s), EdgeTags(s))));
             Assert.Equal(("SSSSSSSS", "SSSSSSSSSSSS"), (VertexTags(cube), EdgeTags(cube)));
 
             // No ids: the SubD passes through with a remark. Ids all out of range: a warning, no output.
@@ -70,7 +71,7 @@ namespace GraphicStatics3D.Tests
             var c = Host.Solve(new SetSubDVertices(), new List<SubD> { Cube(), Cube(1, 5) }, new List<int> { 8, 7 }, new List<bool> { true, false });
             var outs = c.Out<SubD>(0);
             Assert.Equal(2, outs.Count);
-            Assert.All(outs, s => Assert.Equal(("SSSSSSSC", "SSSSSSSCSCSS"), (VertexTags(s), EdgeTags(s))));
+            Assert.All(outs, s => Assert.Equal(("SSSSSSSK", "SSSSSSSCSCSS"), (VertexTags(s), EdgeTags(s))));
 
             var outside = Host.Solve(new SetSubDVertices(), Cube(), new List<int> { 9 }, true);
             Assert.Equal(new[] { "Invalid operation: Not enough valid vertex indices" }, outside.Warnings());
@@ -98,7 +99,7 @@ namespace GraphicStatics3D.Tests
                     var cx = 10 * k;
                     Near(cx + Math.Sign(p.X - cx), Math.Sign(p.Y), Math.Sign(p.Z), s.Vertices.Find(i + 1).ControlNetPoint, 1e-5);
                 }
-                Assert.Equal(("SSSSSSSC", "SSSSSSCCSCSS"), (VertexTags(s), EdgeTags(s)));
+                Assert.Equal(("SSSSSSSK", "SSSSSSCCSCSS"), (VertexTags(s), EdgeTags(s)));
             }
 
             var nan = Host.Solve(new OffsetSubD(), Cube(), double.NaN);
@@ -179,6 +180,70 @@ namespace GraphicStatics3D.Tests
             var nan = Host.Solve(new DisplaySubdElements(), cube, null, null, null, double.NaN);
             Assert.Equal(new[] { "Invalid input - SizeE" }, nan.Warnings());
             Assert.Empty(Draw(nan));
+        }
+
+        /// <summary>The cube without its top (z = +h): the same ids, the rim (vertices 2, 3, 7, 8; edges 2, 7, 10, 11) naked.</summary>
+        private static SubD OpenCube()
+        {
+            var box = Mesh.CreateFromBox(new Box(new BoundingBox(new Point3d(-2, -2, -2), new Point3d(2, 2, 2))), 1, 1, 1);
+            var open = new Mesh();
+            foreach (var v in box.Vertices) open.Vertices.Add(v);
+            foreach (var f in box.Faces.Take(5)) open.Faces.AddFace(f.A, f.B, f.C, f.D);
+            return SubD.CreateFromMesh(open);
+        }
+
+        [Fact]
+        public void SetSubDEdgeTagsTheEndsByNakednessAndTheirEarlierCreases()
+        {
+            var s = OpenCube();
+            Assert.Equal(("SCCSSSCC", "SCSSSSCSSCCS"), (VertexTags(s), EdgeTags(s)));
+            Assert.Equal(new[] { 2, 7, 10, 11 }, Enumerable.Range(1, 12).Where(i => AA_SubD.SubDEdge_IsNaked(s, i)));
+            Assert.Equal(new[] { 2, 3, 7, 8 }, Enumerable.Range(1, 8).Where(i => AA_SubD.SubDVertex_IsNaked(s, i)));
+
+            // Edge 2 smoothed: vertices 2 and 3 go Smooth though edges 10 and 11 stay creased. Edge 1
+            // creased: vertex 1 (no crease yet) and the naked vertex 2 (one) become Corners. Edge 6
+            // creased: vertex 6 a Corner, vertex 7 (two creases) keeps Crease, OR-ed into its tag.
+            Assert.True(AA_SubD.SetSubDEdge(ref s, new List<int> { 2, 1, 6 }, new List<bool> { false, true, true }, out string msg));
+            Assert.Equal(("KKSSSKCC", "CSSSSCCSSCCS"), (VertexTags(s), EdgeTags(s)));
+
+            // Ids out of range are dropped from the caller's list; the flags must then match it.
+            var ids = new List<int> { 0, 3, 13 };
+            Assert.False(AA_SubD.SetSubDEdge(ref s, ids, new List<bool> { true, true, true }, out msg));
+            Assert.Equal(new[] { 3 }, ids);
+            Assert.Equal("The number of elements in two lists don't match - identifiers and edge creases", msg);
+        }
+
+        [Fact]
+        public void SetSubDComponentsPadOrTrimTheFlagsToTheIds()
+        {
+            // Surplus flags are dropped: only edge 1's false counts, which smooths a creased edge 1.
+            var creased = Host.Solve(new SetSubDEdges(), Cube(), 1, true).Out<SubD>(0)[0];
+            var c = Host.Solve(new SetSubDEdges(), creased, 1, new List<bool> { false, true, true });
+            Assert.Equal(("SSSSSSSS", "SSSSSSSSSSSS"), (VertexTags(c.Out<SubD>(0)[0]), EdgeTags(c.Out<SubD>(0)[0])));
+
+            // One flag is repeated for every id, before ids out of range are dropped: so an id out of
+            // range leaves one flag too many.
+            var v = Host.Solve(new SetSubDVertices(), Cube(), new List<int> { 1, 20 }, true);
+            Assert.Equal(new[] { "Invalid operation: The number of elements in two lists don't match - identifiers and vertex creases" }, v.Warnings());
+            Assert.Empty(v.Out(0));
+        }
+
+        [Fact]
+        public void OffsetSubDCopiesATinyOffsetAndTakesIterationsAsTheirSize()
+        {
+            var cube = Cube();
+            Assert.True(AA_SubD.OffsetSubD(cube, 1e-7, 50, out SubD copy, out _));
+            Assert.NotSame(cube, copy);
+            Near(2, -2, 2, copy.Vertices.Find(8).ControlNetPoint);
+
+            // No iteration: each vertex moves 1 along its (diagonal) normal, inwards; each one then
+            // takes a third of its three faces' way to their planes at 1: a third less error.
+            double a0 = 2 - 1 / Math.Sqrt(3);
+            foreach (var (iterations, a) in new[] { (0, a0), (-1, 1 + (a0 - 1) * 2 / 3), (50, 1.0) })
+            {
+                Assert.True(AA_SubD.OffsetSubD(cube, 1, iterations, out SubD offset, out _));
+                Near(a, -a, a, offset.Vertices.Find(8).ControlNetPoint, 1e-6);
+            }
         }
 
         [Fact]
