@@ -12,7 +12,7 @@ namespace GraphicStatics3D.Tests
     /// <summary>Area H: the SubD components (form as SubD, offset, edge and vertex tags, pull points, display) and the AA_SubD rules they rest on.</summary>
     public class SubDTests
     {
-        /// <summary>A cube of edge 2·h round c, as a SubD made from its box mesh. Vertex ids 1-4 lie on x = -h, 5-8 on x = +h.</summary>
+        /// <summary>A cube of edge 2·h round (cx, 0, 0), as a SubD made from its box mesh. Vertex ids 1-4 lie on x = -h, 5-8 on x = +h.</summary>
         private static SubD Cube(double h = 2, double cx = 0)
         {
             var box = new Box(new BoundingBox(new Point3d(cx - h, -h, -h), new Point3d(cx + h, h, h)));
