@@ -86,8 +86,8 @@ namespace GraphicStatics3D.Tests
             var c = Host.Solve(new OffsetSubD(), tagged);
             var outs = c.Out<SubD>(0);
             Assert.Equal(2, outs.Count);
-            // A positive distance goes against the outward normals; the 50 default iterations bring
-            // every face to 1 from its plane: a cube of edge 2 (float vertices).
+            // A positive distance goes along the outward normals; the 50 default iterations bring
+            // every face to 1 from its plane: a cube of edge 6 (float vertices).
             for (int k = 0; k < 2; k++)
             {
                 var s = outs[k];
@@ -97,7 +97,7 @@ namespace GraphicStatics3D.Tests
                 {
                     var p = original[i].ControlNetPoint;
                     var cx = 10 * k;
-                    Near(cx + Math.Sign(p.X - cx), Math.Sign(p.Y), Math.Sign(p.Z), s.Vertices.Find(i + 1).ControlNetPoint, 1e-5);
+                    Near(cx + 3 * Math.Sign(p.X - cx), 3 * Math.Sign(p.Y), 3 * Math.Sign(p.Z), s.Vertices.Find(i + 1).ControlNetPoint, 1e-5);
                 }
                 Assert.Equal(("SSSSSSSK", "SSSSSSCCSCSS"), (VertexTags(s), EdgeTags(s)));
             }
@@ -236,10 +236,10 @@ namespace GraphicStatics3D.Tests
             Assert.NotSame(cube, copy);
             Near(2, -2, 2, copy.Vertices.Find(8).ControlNetPoint);
 
-            // No iteration: each vertex moves 1 along its (diagonal) normal, inwards; each one then
-            // takes a third of its three faces' way to their planes at 1: a third less error.
-            double a0 = 2 - 1 / Math.Sqrt(3);
-            foreach (var (iterations, a) in new[] { (0, a0), (-1, 1 + (a0 - 1) * 2 / 3), (50, 1.0) })
+            // No iteration: each vertex moves 1 along its (diagonal) normal, outwards; each one then
+            // takes a third of its three faces' way to their planes at 3: a third less error.
+            double a0 = 2 + 1 / Math.Sqrt(3);
+            foreach (var (iterations, a) in new[] { (0, a0), (-1, 3 + (a0 - 3) * 2 / 3), (50, 3.0) })
             {
                 Assert.True(AA_SubD.OffsetSubD(cube, 1, iterations, out SubD offset, out _));
                 Near(a, -a, a, offset.Vertices.Find(8).ControlNetPoint, 1e-6);
