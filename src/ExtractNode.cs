@@ -72,9 +72,9 @@ namespace GraphicStatics3D
                     nodeExtracted = null;
             }
 
-            // All outputs come from ExtractNode on the chosen node; when no node matched, the call
-            // is made on the null left by the search loop.
-            nodeExtracted.ExtractNode(out Point3d LocationUpdated, out int NodeIndex, out string NodeType, out Point3dList neighboringNodes, out List<int> neighboringNodesIndex, out List<Line> neighboringEdges, out List<int> neighboringEdgesIndex, out Interval forceInterval);
+            // All outputs come from ExtractNode on the chosen node; when no node matched, an empty
+            // node stands in for the null left by the search loop.
+            (nodeExtracted ?? new Node()).ExtractNode(out Point3d LocationUpdated, out int NodeIndex, out string NodeType, out Point3dList neighboringNodes, out List<int> neighboringNodesIndex, out List<Line> neighboringEdges, out List<int> neighboringEdgesIndex, out Interval forceInterval);
 
             DA.SetData(0, LocationUpdated);
             DA.SetData(1, NodeIndex);

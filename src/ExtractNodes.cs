@@ -114,13 +114,13 @@ namespace GraphicStatics3D
             }
 
 
-            // Each selected entry, including null placeholders from mode 3, is passed straight to
-            // ExtractNode2; there is no null branch here as in the face and polyhedron components.
+            // Each selected entry is passed to ExtractNode2; a null placeholder from mode 3 is
+            // replaced by an empty node, as the face and polyhedron components fill empty values.
             foreach (Node node in _nodes)
             {
                 // The six outputs are filled from one call, so they stay aligned one entry per
                 // selected node.
-                node.ExtractNode2(out Point3d LocationUpdated, out int NodeIndex, out string NodeType, out Interval forceInterval_temp, out string nn_i, out string en_i);
+                (node ?? new Node()).ExtractNode2(out Point3d LocationUpdated, out int NodeIndex, out string NodeType, out Interval forceInterval_temp, out string nn_i, out string en_i);
                 ptList.Add(LocationUpdated);
                 indices.Add(NodeIndex);
                 type.Add(NodeType);

@@ -92,7 +92,7 @@ namespace GraphicStatics3D
       // 1. FOR EVERY INNER NODE
       foreach (int iNode in iNodes)
       {
-        Node node = threeDGS.FormDiagram.Nodes[iNode];
+        Node node = threeDGS.FormDiagram.Nodes.Find(n => n.Index == iNode);
 
         // 2. Get index of the external faces of the force diagram
         List<int> iEF = new List<int>();
