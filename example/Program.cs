@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
+using Rhino.Geometry;
 
 static class Program
 {
@@ -35,6 +36,26 @@ static class Program
         var majority = Find("Multiple Gate Majority");
         foreach (bool b in new[] { true, false, true }) majority.Params.Input[0].AddVolatileData(new GH_Path(0), -1, b);
         Solve(majority);
+
+        // Graphic statics: a force diagram of two tetrahedra sharing the face (1,0,0),(0,1,0),(0,0,1), as closed
+        // breps -> Constructor for the DIRECT method -> Form Solver (Run = true) -> Extract Edges.
+        Brep Tetra(params Point3d[] v) => Brep.JoinBreps(new[] { new[] { 0, 1, 2 }, new[] { 0, 1, 3 }, new[] { 0, 2, 3 }, new[] { 1, 2, 3 } }
+            .Select(f => Brep.CreatePlanarBreps(new PolylineCurve(new[] { v[f[0]], v[f[1]], v[f[2]], v[f[0]] }), 0.001)[0]), 0.001)[0];
+        Point3d o = new Point3d(0, 0, 0), x = new Point3d(1, 0, 0), y = new Point3d(0, 1, 0), z = new Point3d(0, 0, 1);
+        var direct = Find("Constructor for the DIRECT method");
+        foreach (Brep cell in new[] { Tetra(o, x, y, z), Tetra(x, y, z, new Point3d(2, 1, 0.5)) })
+            direct.Params.Input[0].AddVolatileData(new GH_Path(0), -1, cell);
+        direct.Params.Input[1].AddVolatileData(new GH_Path(0), -1, false);
+        Solve(direct);
+
+        var solver = Find("Form Solver");
+        solver.Params.Input[0].AddVolatileData(new GH_Path(0), -1, direct.Params.Output[0].VolatileData.AllData(true).Single().ScriptVariable());
+        solver.Params.Input[2].AddVolatileData(new GH_Path(0), -1, true);
+        Solve(solver);
+
+        var edges = Find("Extract Edges");
+        edges.Params.Input[0].AddVolatileData(new GH_Path(0), -1, solver.Params.Output[0].VolatileData.AllData(true).Single().ScriptVariable());
+        Solve(edges);
         return 0;
     }
 
