@@ -77,7 +77,7 @@ namespace GraphicStatics3D
             success = false;
 
             // find node
-            Node node = threeDGS.FormDiagram.Nodes[nodeIndex];
+            Node node = threeDGS.FormDiagram.Nodes.Find(n => n.Index == nodeIndex);
             Point3d nodeLocation = node.LocationUpdated;
 
             // radius
@@ -142,7 +142,7 @@ namespace GraphicStatics3D
             success = false;
 
             // find node
-            Node node = threeDGS.FormDiagram.Nodes[nodeIndex];
+            Node node = threeDGS.FormDiagram.Nodes.Find(n => n.Index == nodeIndex);
             Point3d nodeLocation = node.LocationUpdated;
 
             // radius ----------------------------------
