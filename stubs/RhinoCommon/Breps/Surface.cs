@@ -181,7 +181,9 @@ namespace Rhino.Geometry
             Vector3d h = BrepMath.Sub(_end, _start);
             var faces = new List<(Point3d[], List<Point3d[]>)>();
             var rings = new List<Point3d[]> { Ring(_outer) };
-            rings.AddRange(_inner.Select(Ring));
+            // A hole runs against the outer profile, as a face's inner loop does.
+            rings.AddRange(_inner.Select(Ring).Select(q =>
+                BrepMath.Dot(BrepMath.Newell(q), BrepMath.Newell(rings[0])) > 0 ? BrepMath.Reversed(q) : q));
             bool closed = _outer.IsClosed;
             for (int r = 0; r < rings.Count; r++)
             {

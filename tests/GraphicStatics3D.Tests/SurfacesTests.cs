@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Grasshopper.Kernel;
+using Rhino.Geometry;
+using Xunit;
+
+namespace GraphicStatics3D.Tests
+{
+    /// <summary>Area I: surfaces, extrusions and sweeps, and the AA_Breps and PresetSweep rules they rest on.</summary>
+    public class SurfacesTests
+    {
+        /// <summary>Area of the 64-gon that stands for a circle of radius 1.</summary>
+        private static readonly double Circle64 = 32 * Math.Sin(2 * Math.PI / 64);
+
+        /// <summary>Volume by the divergence theorem over each face's boundary loops (positive for outward faces).</summary>
+        private static double Volume(Brep b)
+        {
+            double v = 0;
+            foreach (var f in b.Faces)
+            {
+                var segs = f.DuplicateFace(false).DuplicateNakedEdgeCurves(true, true);
+                var n = Vector3d.Zero;
+                foreach (var c in segs) n += Vector3d.CrossProduct(c.PointAtStart - Point3d.Origin, c.PointAtEnd - Point3d.Origin);
+                Point3d a = segs[0].PointAtStart;
+                v += (n.X * a.X + n.Y * a.Y + n.Z * a.Z) / 6;
+            }
+            return v;
+        }
+
+        private static double Volume(Extrusion e) => Volume(e.ToBrep());
+
+        /// <summary>A closed solid of this volume whose bounding box runs from z0 to z1.</summary>
+        private static void Solid(Brep b, double volume, double z0, double z1, double tol = 1e-9)
+        {
+            Assert.True(b.IsSolid && b.IsValid);
+            Assert.Equal(volume, Volume(b), tol);
+            var bb = b.GetBoundingBox(true);
+            Assert.Equal(new[] { z0, z1 }, new[] { bb.Min.Z, bb.Max.Z }, new Tol(1e-9));
+        }
+
+        /// <summary>The closed polyline through the corners (x0,y0)-(x1,y1) at z, counter-clockwise.</summary>
+        private static Curve Rect(double x0, double y0, double x1, double y1, double z = 0) =>
+            new Polyline(new[] { new Point3d(x0, y0, z), new Point3d(x1, y0, z), new Point3d(x1, y1, z), new Point3d(x0, y1, z), new Point3d(x0, y0, z) }).ToPolylineCurve();
+
+        private static Brep Face(double x, double y) => Brep.CreatePlanarBreps(Rect(0, 0, x, y), 1e-6)[0];
+
+        /// <summary>A 4 by 3 face with a 1 by 1 hole: area 11.</summary>
+        private static Brep Holed() => Brep.CreatePlanarBreps(new[] { Rect(0, 0, 4, 3), Rect(1, 1, 2, 2) }, 1e-6)[0];
+
+        private static readonly Plane YZ = new Plane(Point3d.Origin, new Vector3d(0, 1, 0), new Vector3d(0, 0, 1));
+
+        private static Line Rail(double x, double y, double z, double length) => new Line(new Point3d(x, y, z), new Point3d(x, y, z + length));
+
+        [Fact]
+        public void ExtendBoxGrowsEachSideByItsAmount()
+        {
+            var boxes = new[] { new Box(Plane.WorldXY, new Interval(0, 2), new Interval(0, 3), new Interval(0, 4)),
+                                new Box(YZ, new Interval(1, 2), new Interval(1, 2), new Interval(1, 2)) };
+            var c = Host.Solve(new ExtendBox(), boxes, 1.0, 2.0, 0.5, -0.5, 0.0, 1.0);
+            var b = c.Out<Box>(0);
+            Assert.Equal((new Interval(-1, 4), new Interval(-0.5, 2.5), new Interval(0, 5)), (b[0].X, b[0].Y, b[0].Z));
+            Assert.Equal((new Interval(0, 4), new Interval(0.5, 1.5), new Interval(1, 3)), (b[1].X, b[1].Y, b[1].Z));
+            Assert.Equal(YZ.ZAxis, b[1].Plane.ZAxis);
+
+            // A flat box and a NaN amount are refused with their own messages.
+            var flat = Host.Solve(new ExtendBox(), new Box(Plane.WorldXY, new Interval(0, 2), new Interval(0, 3), new Interval(1, 1)));
+            Assert.Equal("Invalid input rectangle", flat.Warnings().Single());
+            Assert.Empty(flat.Out(0));
+            Assert.Equal("Invalid value for the Z1", Host.Solve(new ExtendBox(), boxes[0], null, null, null, null, null, double.NaN).Warnings().Single());
+        }
+
+        [Fact]
+        public void ExtendSurfaceGrowsTheFaceByTheAmounts()
+        {
+            var c = Host.Solve(new ExtendSurface(), new[] { Face(2, 3), Face(1, 1) }, 1.0, 2.0, 0.5, -4.0, false);
+            var s = c.Out<Brep>(0);
+            // U runs along X and V along Y; a negative amount leaves its side as it is.
+            var bb = s[0].GetBoundingBox(true);
+            Assert.Equal((new Point3d(-1, -0.5, 0), new Point3d(4, 3, 0)), (bb.Min, bb.Max));
+            Assert.Equal(17.5, s[0].GetArea(), 12);
+            Assert.Equal(4 * 1.5, s[1].GetArea(), 12);
+            Assert.Equal("Invalid value for the V0", Host.Solve(new ExtendSurface(), Face(2, 3), null, null, double.NaN).Warnings().Single());
+        }
+
+        [Fact]
+        public void ExtendExtrusionLengthensThePathAtBothEnds()
+        {
+            var holed = Extrusion.Create(Rect(0, 0, 4, 3), 1, true);
+            holed.AddInnerProfile(Rect(1, 1, 2, 2));
+            var e = new[] { Extrusion.Create(Rect(0, 0, 2, 3), 4, true), Extrusion.Create(Rect(0, 0, 1, 1, 5), -2, true), holed };
+            var c = Host.Solve(new ExtendExtrusion(), e, 1.0, 2.0);
+            var x = c.Out<Extrusion>(0);
+            Solid(x[0].ToBrep(), 2 * 3 * 7, -1, 6);
+            Solid(x[1].ToBrep(), 5, 2, 7);
+            // The hole goes along: 11 × 4.
+            Solid(x[2].ToBrep(), 44, -1, 3);
+            Assert.Equal("Invalid value for the end", Host.Solve(new ExtendExtrusion(), e[0], null, double.NaN).Warnings().Single());
+        }
+
+        [Fact]
+        public void OffsetBrepOfABoxByOneIsTheLargerBox()
+        {
+            var boxes = new[] { new Box(Plane.WorldXY, new Interval(0, 2), new Interval(0, 3), new Interval(0, 4)).ToBrep(),
+                                new Box(Plane.WorldXY, new Interval(0, 4), new Interval(0, 4), new Interval(0, 4)).ToBrep() };
+            var c = Host.Solve(new OffsetBrep(), boxes, 1.0);
+            var b = c.Out<Brep>(0);
+            Assert.Equal(2, b.Count);
+            Solid(b[0], 4 * 5 * 6, -1, 5);
+            Solid(b[1], 6 * 6 * 6, -1, 5);
+            // An open face offset as a solid is the slab between the face and its offset.
+            Solid(Host.Solve(new OffsetBrep(), Face(2, 3), 2.0, true, true).Out<Brep>(0).Single(), 12, 0, 2);
+            Assert.Equal("Invalid input - Offset", Host.Solve(new OffsetBrep(), boxes[0], double.NaN).Warnings().Single());
+        }
+
+        [Fact]
+        public void OffsetSurfaceGivesAFacePerDistanceOrTheSlabsBetweenThem()
+        {
+            var faces = Host.Solve(new OffsetSurface(), Face(2, 3), new[] { 2.0, 1.0, 1.0 }, false).Out<Brep>(0);
+            Assert.Equal(new[] { 1.0, 2.0 }, faces.Select(f => f.GetBoundingBox(true).Min.Z));
+            Assert.All(faces, f => Assert.Equal(6, f.GetArea(), 12));
+
+            var slabs = Host.Solve(new OffsetSurface(), Face(2, 3), new[] { 3.0, 1.0, -1.0 }, true).Out<Brep>(0);
+            Assert.Equal(2, slabs.Count);
+            Solid(slabs[0], 12, -1, 1);
+            Solid(slabs[1], 12, 1, 3);
+            // One distance with Solid makes the slab from the face itself.
+            Solid(Host.Solve(new OffsetSurface(), Holed(), 2.0, true).Out<Brep>(0).Single(), 22, 0, 2);
+            Assert.Equal("Unable to perfrom operation. Check input parameters.", Host.Solve(new OffsetSurface(), Face(2, 3), double.NaN).Warnings().Single());
+        }
+
+        [Fact]
+        public void SurfaceDomainReadsAndSetsTheIntervals()
+        {
+            var c = Host.Solve(new SurfaceDomain(), new[] { Face(2, 3), Face(4, 1) }, null);
+            var d = c.Out<UVInterval>(1);
+            Assert.Equal((new Interval(0, 2), new Interval(0, 3)), (d[0].U, d[0].V));
+            Assert.Equal((new Interval(0, 4), new Interval(0, 1)), (d[1].U, d[1].V));
+
+            var set = Host.Solve(new SurfaceDomain(), Face(2, 3), new UVInterval(new Interval(0, 1), new Interval(5, 6)));
+            var f = set.Out<Brep>(0).Single().Faces[0];
+            Assert.Equal((new Interval(0, 1), new Interval(5, 6)), (f.Domain(0), f.Domain(1)));
+            // The domain output is the one read before the change.
+            Assert.Equal(new Interval(0, 2), set.Out<UVInterval>(1).Single().U);
+        }
+
+        [Fact]
+        public void CreateExtrusionIsTheProfileMinusHolesTimesTheRange()
+        {
+            var c = Host.Solve(new CreateExtrusion(), new[] { Rect(0, 0, 4, 3), Rect(0, 0, 3, 3) }, new[] { Rect(1, 1, 2, 2) }, new Interval(1, 3));
+            var e = c.Out<Extrusion>(0);
+            Solid(e[0].ToBrep(), 11 * 2, 1, 3);
+            Solid(e[1].ToBrep(), 8 * 2, 1, 3);
+            Assert.Equal("Input boundary curve is not closed",
+                Host.Solve(new CreateExtrusion(), new Polyline(new[] { Point3d.Origin, new Point3d(1, 0, 0), new Point3d(1, 1, 0) }).ToPolylineCurve()).Warnings().Single());
+        }
+    
+
+        private class Tol : IEqualityComparer<double>
+        {
+            private readonly double eps;
+            public Tol(double eps) { this.eps = eps; }
+            public bool Equals(double a, double b) => Math.Abs(a - b) <= eps;
+            public int GetHashCode(double a) => 0;
+        }
+    }
+}
