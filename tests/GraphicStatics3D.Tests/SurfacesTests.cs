@@ -156,6 +156,88 @@ namespace GraphicStatics3D.Tests
         }
     
 
+        [Fact]
+        public void ExtrudeBrepPosNegAndRangeGiveSolidsOfAreaTimesHeight()
+        {
+            var pn = Host.Solve(new ExtrudeBrep_MinMax(), new[] { Face(2, 3), Holed() }, 1.0, -2.0);
+            var e = pn.Out<Extrusion>(0);
+            Solid(e[0].ToBrep(), 18, -2, 1);
+            Solid(e[1].ToBrep(), 33, -2, 1);
+            Assert.Equal(new[] { true, true }, pn.Out<bool>(1));
+            var r = Host.Solve(new ExtrudeBrep_Range(), new[] { Face(2, 3), Holed() }, new Interval(1, 3)).Out<Extrusion>(0);
+            Solid(r[0].ToBrep(), 12, 1, 3);
+            Solid(r[1].ToBrep(), 22, 1, 3);
+
+            var none = Host.Solve(new ExtrudeBrep_MinMax(), Face(2, 3), 0.0, 0.0);
+            Assert.Equal("Unable to perform extrusion: Extrusion length is too small", none.Warnings().Single());
+            Assert.Equal(new[] { false }, none.Out<bool>(1));
+            var box = Host.Solve(new ExtrudeBrep_Range(), new Box(Plane.WorldXY, new Interval(0, 1), new Interval(0, 1), new Interval(0, 1)).ToBrep(), new Interval(0, 1));
+            Assert.Equal("Unable to perform extrusion: Unsuccessfull extraction of curves from the brep", box.Warnings().Single());
+        }
+
+        [Fact]
+        public void ExtrudeCurvePosNegAndRangeGiveSolidsOfAreaTimesHeight()
+        {
+            // The extrusion moves its input curve, so each solve gets its own.
+            Curve[] Curves() => new Curve[] { Rect(0, 0, 2, 3), new ArcCurve(new Circle(new Plane(new Point3d(0, 0, 1), Vector3d.ZAxis), 1)) };
+            var e = Host.Solve(new ExtrudeCurve_MinMax(), Curves(), 1.0, 2.0).Out<Extrusion>(0);
+            Solid(e[0].ToBrep(), 18, -2, 1);
+            Solid(e[1].ToBrep(), 3 * Circle64, -1, 2);
+            var r = Host.Solve(new ExtrudeCurve_Range(), Curves(), new Interval(-1, 1)).Out<Extrusion>(0);
+            Solid(r[0].ToBrep(), 12, -1, 1);
+            Solid(r[1].ToBrep(), 2 * Circle64, 0, 2);
+
+            var open = new Polyline(new[] { Point3d.Origin, new Point3d(1, 0, 0), new Point3d(1, 1, 0) }).ToPolylineCurve();
+            var bad = Host.Solve(new ExtrudeCurve_MinMax(), open);
+            Assert.Equal("Unable to perform extrusion: Invalid input curve", bad.Warnings().Single());
+            Assert.Equal(new[] { false }, bad.Out<bool>(1));
+            Assert.Equal("Unable to perform extrusion: Extrusion length is too small",
+                Host.Solve(new ExtrudeCurve_Range(), Rect(0, 0, 2, 3), new Interval(2, 2)).Warnings().Single());
+        }
+
+        [Fact]
+        public void SweepCircleGivesAClosedPipePerRail()
+        {
+            var rails = new[] { Rail(0, 0, 0, 5), Rail(3, 0, 0, 2) };
+            var b = Host.Solve(new SweepCircle(), rails, new[] { 1.0, 0.5 }, new[] { 0.0, 10.0 }, true, false).Out<Brep>(0);
+            Assert.Equal(2, b.Count);
+            Solid(b[0], 5 * Circle64, 0, 5);
+            Solid(b[1], 2 * 0.25 * Circle64, 0, 2);
+        }
+
+        [Fact]
+        public void SweepIPNGivesAClosedBeamPerRail()
+        {
+            var rails = new[] { Rail(0, 0, 0, 5), Rail(3, 0, 0, 2) };
+            // No fillets: two flanges 0.12 × 0.008 and a rib 0.012 × 0.284.
+            var b = Host.Solve(new SweepIPN(), rails, null, null, null, null, 0.0, 0.0, null, true, false).Out<Brep>(0);
+            Assert.Equal(2, b.Count);
+            Solid(b[0], 5 * 0.005328, 0, 5, 1e-12);
+            Solid(b[1], 2 * 0.005328, 0, 2, 1e-12);
+            Assert.Equal(12 + 2, b[0].Faces.Count);
+            // Equal fillets add at the rib what they take at the flange tips.
+            var f = Host.Solve(new SweepIPN(), rails[0]).Out<Brep>(0).Single();
+            Solid(f, 5 * 0.005328, 0, 5, 1e-9);
+        }
+
+        [Fact]
+        public void SweepPolygonGivesAClosedPrismPerRail()
+        {
+            var rails = new[] { Rail(0, 0, 0, 5), Rail(3, 0, 0, 2) };
+            var b = Host.Solve(new SweepPolygon(), rails, new[] { 4, 6 }, null, null, null, true, false).Out<Brep>(0);
+            Solid(b[0], 5 * 2, 0, 5);
+            Solid(b[1], 2 * 1.5 * Math.Sqrt(3), 0, 2);
+        }
+
+        [Fact]
+        public void SweepRectangleGivesAClosedBarPerRail()
+        {
+            var rails = new[] { Rail(0, 0, 0, 5), Rail(3, 0, 0, 2) };
+            var b = Host.Solve(new SweepRectangle(), rails, new[] { 1.0, 2.0 }, 0.5, null, null, true, false).Out<Brep>(0);
+            Solid(b[0], 5 * 2, 0, 5);
+            Solid(b[1], 2 * 4, 0, 2);
+        }
+
         private class Tol : IEqualityComparer<double>
         {
             private readonly double eps;

@@ -228,10 +228,21 @@ namespace Rhino.Geometry
         }
 
         /// <summary>The curve as a polyline: exact vertices for lines, 64 chords per full turn for arcs;
-        /// a closed curve ends on its first point.</summary>
+        /// a closed curve ends on its first point. A full circle starts from a direction set by its
+        /// normal alone, so equal circles give equal polygons whatever their seam.</summary>
         internal Polyline Discretize()
         {
             var pl = new Polyline();
+            if (Segs.Count == 1 && Segs[0].IsFullCircle)
+            {
+                var c = Segs[0];
+                Vector3d x = Vector3d.Zero;
+                x.PerpendicularTo(c.Pl.ZAxis);
+                double a0 = Math.Atan2(CurveMath.Dot(x, c.Pl.YAxis), CurveMath.Dot(x, c.Pl.XAxis));
+                for (int i = 0; i < 64; i++) pl.Add(c.PointAtAngle(a0 + i * Math.PI / 32));
+                pl.Add(pl[0]);
+                return pl;
+            }
             foreach (var s in Segs)
             {
                 var pts = s.Points();
