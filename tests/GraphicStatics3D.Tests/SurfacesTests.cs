@@ -238,6 +238,96 @@ namespace GraphicStatics3D.Tests
             Solid(b[1], 2 * 4, 0, 2);
         }
 
+        [Fact]
+        public void SweepsFollowBentAndClosedRails()
+        {
+            Curve Poly(params double[] c) => new Polyline(Enumerable.Range(0, c.Length / 3).Select(i => new Point3d(c[3 * i], c[3 * i + 1], c[3 * i + 2]))).ToPolylineCurve();
+            Curve[] Rails() => new[] { Poly(0, 0, 0, 0, 0, 3, 4, 0, 3), Poly(0, 0, 0, 1, 2, 3, 4, 1, 3) };
+            double skew = Math.Sqrt(14) + Math.Sqrt(10);
+            // Mitred corners keep the volume at area × rail length; a turned circle still meets its end cap.
+            var c = Host.Solve(new SweepCircle(), Rails(), 0.2, 7.0, true, false).Out<Brep>(0);
+            Solid(c[0], 0.04 * Circle64 * 7, 0, 3.2);
+            Assert.True(c[1].IsSolid);
+            Assert.Equal(0.04 * Circle64 * skew, Volume(c[1]), 1e-3 * Volume(c[1]));
+            var r = Host.Solve(new SweepRectangle(), Rails(), 0.2, 0.1, null, null, true, false).Out<Brep>(0);
+            Solid(r[0], 0.08 * 7, 0, 3.2);
+            Assert.True(r[1].IsSolid);
+            Assert.Equal(0.08 * skew, Volume(r[1]), 1e-12);
+
+            // A closed rail closes the tube on itself: no caps.
+            Curve Ring() => Poly(0, 0, 0, 4, 0, 0, 4, 4, 0, 0, 0, 0);
+            var ring = Host.Solve(new SweepCircle(), Ring(), 0.2).Out<Brep>(0).Single();
+            Assert.True(ring.IsSolid);
+            Assert.Equal(64 * 3, ring.Faces.Count);
+            Assert.Equal(4 * 3, Host.Solve(new SweepRectangle(), Ring(), 0.2, 0.1).Out<Brep>(0).Single().Faces.Count);
+
+            // Without caps the sweep stays open.
+            var open = Host.Solve(new SweepPolygon(), Rail(0, 0, 0, 2), null, null, null, null, false).Out<Brep>(0).Single();
+            Assert.False(open.IsSolid);
+            Assert.Equal(4, open.Faces.Count);
+            Assert.Equal(64, Host.Solve(new SweepCircle(), Rail(0, 0, 0, 2), null, null, false).Out<Brep>(0).Single().Faces.Count);
+        }
+
+        [Fact]
+        public void SweepSectionsClampTheirMeasures()
+        {
+            double Area(GH_Component c) => Volume(c.Out<Brep>(0).Single());
+            var rail = Rail(0, 0, 0, 1);
+            double apothem = Math.Sqrt(0.5) * 0.75;
+            var cases = new (GH_Component c, double area)[]
+            {
+                // Polygon: fewer than 3 sides make 3, negative sides and radius count by size, radius 0 is 1e-4.
+                (Host.Solve(new SweepPolygon(), rail, 2, 1.0), 0.75 * Math.Sqrt(3)),
+                (Host.Solve(new SweepPolygon(), rail, -6, -1.0), 1.5 * Math.Sqrt(3)),
+                (Host.Solve(new SweepPolygon(), rail, 4, 0.0), 2e-8),
+                // Rounded corners of 0.2, and a fillet past 0.75 of the apothem clamped to it.
+                (Host.Solve(new SweepPolygon(), rail, 4, 1.0, 0.2), 2 - 0.04 * (4 - Circle64)),
+                (Host.Solve(new SweepPolygon(), rail, 4, 1.0, 1.0), 2 - apothem * apothem * (4 - Circle64)),
+                // Notches: a quarter circle cut from each corner.
+                (Host.Solve(new SweepPolygon(), rail, 4, 1.0, -0.2), 2 - 0.04 * Circle64),
+                // Rectangle: half sides 1 and 0.5; a fillet or notch past 0.4 of the smaller is clamped to it.
+                (Host.Solve(new SweepRectangle(), rail, 1.0, 0.5, 0.3), 2 - 0.04 * (4 - Circle64)),
+                (Host.Solve(new SweepRectangle(), rail, 1.0, 0.5, -0.3), 2 - 0.04 * Circle64),
+                // Circle: a negative radius counts by size, 0 is 1e-4.
+                (Host.Solve(new SweepCircle(), rail, -2.0), 4 * Circle64),
+                (Host.Solve(new SweepCircle(), rail, 0.0), 1e-8 * Circle64),
+                // IPN: s clamped to b/8 and t to b/4.
+                (Host.Solve(new SweepIPN(), rail, 0.12, 0.3, 0.05, 0.05, 0.0, 0.0), 2 * 0.12 * 0.03 + 0.015 * 0.24),
+            };
+            for (int i = 0; i < cases.Length; i++)
+                Assert.True(Math.Abs(cases[i].area - Area(cases[i].c)) <= 1e-9 * cases[i].area, $"case {i}: {cases[i].area} != {Area(cases[i].c)}");
+            // r1 clamped to b/4 - s/2 (adds at the rib), r2 to t (takes at the flange tips); the
+            // three-point arcs' mid points are rounded (0.292893), so about.
+            var ipn = Host.Solve(new SweepIPN(), rail, 0.12, 0.3, 0.012, 0.008, 1.0, 1.0);
+            Assert.Equal(0.005328 + (0.024 * 0.024 - 0.008 * 0.008) * (4 - Circle64), Area(ipn), 1e-6);
+        }
+
+        [Fact]
+        public void ExtrusionAndOffsetRules()
+        {
+            // Invalid holes are dropped with a remark; an open extrusion has no caps and stays open when extended.
+            var open = Host.Solve(new CreateExtrusion(), Rect(0, 0, 4, 3), new Curve[] { Rect(1, 1, 2, 2), new LineCurve(new Point3d(3, 2, 0), new Point3d(3.5, 2, 0)) }, new Interval(0, 2), false);
+            Assert.Equal("Some holes were invalid (null, open or not planar) and therefore removed from the list", open.RuntimeMessages(GH_RuntimeMessageLevel.Remark).Single());
+            var e = open.Out<Extrusion>(0).Single();
+            Assert.False(e.IsSolid);
+            Assert.Equal(4 + 4, e.ToBrep().Faces.Count);
+            var longer = Host.Solve(new ExtendExtrusion(), e, 1.0, 1.0).Out<Extrusion>(0).Single();
+            Assert.False(longer.IsSolid);
+            Assert.Equal(-1, longer.GetBoundingBox(true).Min.Z, 12);
+            Assert.Equal("Unable to perform extrusion: Extrusion range is too small",
+                Host.Solve(new CreateExtrusion(), Rect(0, 0, 4, 3), null, new Interval(1, 1)).Warnings().Single());
+
+            // A negative offset shrinks the box; NaN and repeated distances are dropped.
+            Solid(Host.Solve(new OffsetBrep(), new Box(Plane.WorldXY, new Interval(0, 4), new Interval(0, 4), new Interval(0, 4)).ToBrep(), -1.0).Out<Brep>(0).Single(), 8, 1, 3);
+            Assert.Equal(new[] { -1.0, 1.0 }, Host.Solve(new OffsetSurface(), Face(2, 3), new[] { 1.0, double.NaN, -1.0, 1.0 + 1e-7 }).Out<Brep>(0).Select(f => f.GetBoundingBox(true).Min.Z));
+
+            // NaN leaves a side of the box as it is; a decreasing domain is refused.
+            var box = AA_Breps.ExtendBox(new Box(Plane.WorldXY, new Interval(0, 1), new Interval(0, 1), new Interval(0, 1)), double.NaN, 1, 1, double.NaN, 0, 0);
+            Assert.Equal((new Interval(0, 2), new Interval(-1, 1)), (box.X, box.Y));
+            Assert.Equal("Unable to set surface domain",
+                Host.Solve(new SurfaceDomain(), Face(2, 3), new UVInterval(new Interval(1, 0), new Interval(0, 1))).Warnings().Single());
+        }
+
         private class Tol : IEqualityComparer<double>
         {
             private readonly double eps;

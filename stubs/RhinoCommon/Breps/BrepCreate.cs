@@ -2,7 +2,9 @@
 // planar polygons. Curves enter as their polylines (Curve.Discretize): planar breps fill closed
 // planar loops (nested loops make holes); join welds shared edges and reorients faces; lofts are
 // ruled (quads between neighbouring profiles, LoftType ignored) and a sweep carries the profile
-// along the rail polyline through mitre planes (a non-planar quad is split in two triangles);
+// along the rail polyline through mitre planes to the plane normal to the rail's end (a circle
+// ends as the end circle's own polygon, a closed rail closes the tube; a non-planar quad is split
+// in two triangles);
 // offsets move each face plane along its normal; booleans clip by the face planes of a convex
 // solid. A boolean whose result is not reachable by plane clipping throws NotImplementedException.
 using System;
@@ -280,11 +282,19 @@ namespace Rhino.Geometry
             var first = Section(shape, out bool ring);
             int n = first.Length;
             if (n < 2) return null;
+            // Along a closed rail the tube closes on itself: it starts and ends in the mitre plane at the start.
+            bool loop = rail.IsClosed && r.Count > 3;
+            if (loop)
+            {
+                Vector3d d0 = BrepMath.Unit(BrepMath.Sub(r[1], r[0]));
+                Vector3d m0 = BrepMath.Unit(BrepMath.Plus(d0, BrepMath.Unit(BrepMath.Sub(r[0], r[r.Count - 2]))));
+                first = first.Select(p => BrepMath.Move(p, d0, BrepMath.Dot(BrepMath.Sub(r[0], p), m0) / BrepMath.Dot(d0, m0))).ToArray();
+            }
             var sections = new List<Point3d[]> { first };
             for (int i = 1; i < r.Count; i++)
             {
                 Vector3d dPrev = BrepMath.Unit(BrepMath.Sub(r[i], r[i - 1]));
-                Vector3d m = dPrev;
+                Vector3d m = i < r.Count - 1 || !rail.TangentAtEnd.IsValid ? dPrev : BrepMath.Unit(rail.TangentAtEnd);
                 if (i < r.Count - 1)
                 {
                     Vector3d sum = BrepMath.Plus(dPrev, BrepMath.Unit(BrepMath.Sub(r[i + 1], r[i])));
@@ -298,6 +308,10 @@ namespace Rhino.Geometry
                     next[k] = BrepMath.Move(prev[k], dPrev, BrepMath.Dot(BrepMath.Sub(r[i], prev[k]), m) / dm);
                 sections.Add(next);
             }
+            // A circle stays a circle: along a bent rail its last section is the end circle's own polygon.
+            if (loop) sections[sections.Count - 1] = first;
+            else if (ring && sections.Count > 2 && shape.TryGetCircle(out Circle circle, 0))
+                sections[sections.Count - 1] = CircleLike(sections[sections.Count - 1], circle.Radius, rail.TangentAtEnd);
             var faces = new List<Point3d[]>();
             int segs = ring ? n : n - 1;
             for (int i = 0; i + 1 < sections.Count; i++)
@@ -305,6 +319,17 @@ namespace Rhino.Geometry
                     AddQuad(faces, sections[i][j], sections[i][(j + 1) % n], sections[i + 1][(j + 1) % n], sections[i + 1][j]);
             var brep = FromPolygons(faces);
             return brep.IsValid ? new[] { brep } : null;
+        }
+
+        /// <summary>The polygon of the circle around the centre of pts normal to dir, numbered from the vertex nearest pts[0] in the sense of pts.</summary>
+        private static Point3d[] CircleLike(Point3d[] pts, double radius, Vector3d dir)
+        {
+            var poly = Section(new ArcCurve(new Circle(new Plane(BrepMath.Centroid(pts.ToList()), dir), radius)), out _);
+            int n = poly.Length;
+            if (n != pts.Length || n < 3) return pts;
+            int s = Enumerable.Range(0, n).OrderBy(i => BrepMath.Dist(poly[i], pts[0])).First();
+            int step = BrepMath.Dist(poly[(s + 1) % n], pts[1]) <= BrepMath.Dist(poly[(s + n - 1) % n], pts[1]) ? 1 : n - 1;
+            return Enumerable.Range(0, n).Select(j => poly[(s + step * j) % n]).ToArray();
         }
 
         /// <summary>Several shapes: they are ordered along the rail and lofted through (ruled), one shape is swept.</summary>
