@@ -28,8 +28,6 @@ namespace GraphicStatics3D.Tests
             return v;
         }
 
-        private static double Volume(Extrusion e) => Volume(e.ToBrep());
-
         /// <summary>A closed solid of this volume whose bounding box runs from z0 to z1.</summary>
         private static void Solid(Brep b, double volume, double z0, double z1, double tol = 1e-9)
         {
