@@ -185,6 +185,7 @@ namespace GraphicStatics3D
             if (!run)
             {
                 base.AddRuntimeMessage(GH_RuntimeMessageLevel.Remark, "Component is not running");
+                linesPreview.Clear(); angleList.Clear();
                 foreach (Edge item in EdgesF)
                 {
                     linesPreview.Add(item.Line);

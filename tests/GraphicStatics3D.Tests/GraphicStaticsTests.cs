@@ -109,6 +109,7 @@ namespace GraphicStatics3D.Tests
             var s = Host.Solve(new FormSolver(), gs, false, false);
             Assert.Equal(0, s.Out<int>(2).Single());
             Assert.Contains("Component is not running", Remarks(s));
+            Assert.Equal((7, 7), (s.Out(1).Count, s.Out(3).Count));
 
             s = Host.Solve(new FormSolver(), gs, false, true, false, true);
             Assert.Equal(10, s.Out<int>(2).Single());
