@@ -3,6 +3,7 @@
 // ComputeData(), the way Grasshopper solves it: inputs' data (or their defaults) go in, item inputs
 // are matched branch by branch by the longest list, SolveInstance runs once per iteration and the
 // outputs are gathered per iteration. ExpireSolution(true) during a solve makes it solve again.
+// An exception thrown by SolveInstance ends the solve with an error message, as in Grasshopper.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -204,7 +205,12 @@ namespace Grasshopper.Kernel
                 for (int it = 0; it < iterations; it++)
                 {
                     var access = new DataAccess(this, inputs, branches, it, iterations > 1 ? path.AppendElement(it) : path, path);
-                    SolveInstance(access);
+                    try { SolveInstance(access); }
+                    catch (Exception e)
+                    {
+                        AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Solution exception:" + e.Message);
+                        return;
+                    }
                 }
             }
         }
