@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Data;
+using Rhino.Display;
+using Rhino.Geometry;
 
 namespace GraphicStatics3D.Tests
 {
@@ -27,6 +29,35 @@ namespace GraphicStatics3D.Tests
             component.Params.Output[output].VolatileData.AllData(true).Select(g => g.ScriptVariable()).ToList();
 
         public static List<T> Out<T>(this GH_Component component, int output) => component.Out(output).Cast<T>().ToList();
+
+        /// <summary>Previews the component as the host does (shaded pass, then wires) and returns what was drawn.</summary>
+        public static List<(string Kind, object[] Args)> Draw(GH_Component c)
+        {
+            var p = new Preview();
+            c.DrawViewportMeshes(p);
+            c.DrawViewportWires(p);
+            return p.Display.Drawn;
+        }
+
+        private sealed class Preview : IGH_PreviewArgs
+        {
+            public DisplayPipeline Display { get; } = new DisplayPipeline();
+        }
+
+        /// <summary>Volume by the divergence theorem over each face's boundary loops, run as the face runs them (positive for outward faces).</summary>
+        public static double Volume(Brep b)
+        {
+            double v = 0;
+            foreach (var f in b.Faces)
+            {
+                var segs = f.DuplicateFace(false).DuplicateNakedEdgeCurves(true, true);
+                var n = Vector3d.Zero;
+                foreach (var c in segs) n += Vector3d.CrossProduct(c.PointAtStart - Point3d.Origin, c.PointAtEnd - Point3d.Origin);
+                Point3d a = segs[0].PointAtStart;
+                v += (n.X * a.X + n.Y * a.Y + n.Z * a.Z) / 6;
+            }
+            return v;
+        }
 
         public static IList<string> Warnings(this GH_Component component) => component.RuntimeMessages(GH_RuntimeMessageLevel.Warning);
     }

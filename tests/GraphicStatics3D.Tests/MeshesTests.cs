@@ -33,20 +33,6 @@ namespace GraphicStatics3D.Tests
         private static void Near(double x, double y, double z, Point3d actual, double tol = 1e-9) =>
             Assert.True(new Point3d(x, y, z).DistanceTo(actual) < tol, $"expected {x},{y},{z}, got {actual}");
 
-        private sealed class Preview : IGH_PreviewArgs
-        {
-            public DisplayPipeline Display { get; } = new DisplayPipeline();
-        }
-
-        /// <summary>Previews the component as the host does (shaded pass, then wires) and returns what was drawn.</summary>
-        private static List<(string Kind, object[] Args)> Draw(GH_Component c)
-        {
-            var p = new Preview();
-            c.DrawViewportMeshes(p);
-            c.DrawViewportWires(p);
-            return p.Display.Drawn;
-        }
-
         private static List<object[]> Of(List<(string Kind, object[] Args)> drawn, string kind) =>
             drawn.Where(d => d.Kind == kind).Select(d => d.Args).ToList();
 
@@ -184,7 +170,7 @@ namespace GraphicStatics3D.Tests
             // Two unit quads side by side: 2 faces, 7 edges (the middle one interior), 6 naked vertices.
             var c = Host.Solve(new DisplayMeshElements(), Grid(2, 1), true, 0.5, true, 0.3, true, -0.2);
             Assert.Empty(c.Warnings());
-            var drawn = Draw(c);
+            var drawn = Host.Draw(c);
 
             var mesh = (Mesh)Of(drawn, "DrawMeshFalseColors").Single()[0];
             Assert.Equal(Enumerable.Repeat(Color.FromArgb(100, 207, 226, 230), 6), mesh.VertexColors);
@@ -218,7 +204,7 @@ namespace GraphicStatics3D.Tests
         {
             var cube = CubeBox(0, 2).ToBrep();
             var c = Host.Solve(new DisplayBrepElements(), cube, true, 0.5, true, 0.3, true, 0.2);
-            var drawn = Draw(c);
+            var drawn = Host.Draw(c);
             var texts = Texts(drawn);
 
             var faces = texts.Where(t => t.Text.StartsWith("F: ")).ToList();

@@ -11,27 +11,12 @@ namespace GraphicStatics3D.Tests
     {
         private static readonly double R2 = Math.Sqrt(2), R3 = Math.Sqrt(3), R5 = Math.Sqrt(5);
 
-        /// <summary>Volume by the divergence theorem over each face's boundary, run as the face runs it (positive for outward faces).</summary>
-        private static double Volume(Brep b)
-        {
-            double v = 0;
-            foreach (var f in b.Faces)
-            {
-                var segs = f.DuplicateFace(false).DuplicateNakedEdgeCurves(true, true);
-                var n = Vector3d.Zero;
-                foreach (var c in segs) n += Vector3d.CrossProduct(c.PointAtStart - Point3d.Origin, c.PointAtEnd - Point3d.Origin);
-                Point3d a = segs[0].PointAtStart;
-                v += (n.X * a.X + n.Y * a.Y + n.Z * a.Z) / 6;
-            }
-            return v;
-        }
-
         /// <summary>Closed and valid, with these counts and this volume (to a relative tolerance).</summary>
         private static void Solid(Brep b, int faces, int edges, int vertices, double volume, double rel = 1e-10)
         {
             Assert.True(b.IsSolid && b.IsValid);
             Assert.Equal((faces, edges, vertices), (b.Faces.Count, b.Edges.Count, b.Vertices.Count));
-            Assert.Equal(volume, Volume(b), volume * rel);
+            Assert.Equal(volume, Host.Volume(b), volume * rel);
         }
 
         private static void Near(double x, double y, double z, Point3d actual, double tol = 1e-9) =>
@@ -71,9 +56,9 @@ namespace GraphicStatics3D.Tests
             }
 
             // By outer radius 3 the octahedron has volume 4/3·27; by inner radius 1 the cube has edge 2.
-            Assert.Equal(36, Volume(Host.Solve(new BrepPlatonic(), null, 2, 0, 3.0).Out<Brep>(1)[0]), 9);
+            Assert.Equal(36, Host.Volume(Host.Solve(new BrepPlatonic(), null, 2, 0, 3.0).Out<Brep>(1)[0]), 9);
             var cube = Host.Solve(new BrepPlatonic(), null, 1, 1, 1.0);
-            Assert.Equal(8, Volume(cube.Out<Brep>(1)[0]), 9);
+            Assert.Equal(8, Host.Volume(cube.Out<Brep>(1)[0]), 9);
             Assert.Equal(2, cube.Out<double>(5)[0], 12);
 
             // A type past the end is the last (Icosahedron), a method of -3 the outer radius, and a
@@ -112,7 +97,7 @@ namespace GraphicStatics3D.Tests
                 Assert.Equal(x.v, c.Out<Mesh>(2)[0].Vertices.Count);
             }
             // The Rhombicuboctahedron's closed form: (12 + 10√2)/3 for edge 1.
-            Assert.Equal((12 + 10 * R2) / 3, Volume(Host.Solve(new BrepArchimedean(), null, 4, 2, 1.0).Out<Brep>(1)[0]), 1e-9);
+            Assert.Equal((12 + 10 * R2) / 3, Host.Volume(Host.Solve(new BrepArchimedean(), null, 4, 2, 1.0).Out<Brep>(1)[0]), 1e-9);
 
             // A type past the end is the last one; a negative one is mirrored and, past 12, falls to the first.
             Assert.Equal("Snub_Dodecahedron", Host.Solve(new BrepArchimedean(), null, 20, 2, 1.0).Out<string>(0)[0]);

@@ -27,19 +27,6 @@ namespace GraphicStatics3D.Tests
             Assert.True(new Point3d(x, y, z).DistanceTo(actual) < tol, $"expected {x},{y},{z}, got {actual}");
 
         /// <summary>The host's preview: both draw passes into one recording pipeline.</summary>
-        private class Preview : IGH_PreviewArgs
-        {
-            public DisplayPipeline Display { get; } = new DisplayPipeline();
-        }
-
-        private static List<(string Kind, object[] Args)> Draw(GH_Component c)
-        {
-            var args = new Preview();
-            c.DrawViewportMeshes(args);
-            c.DrawViewportWires(args);
-            return args.Display.Drawn;
-        }
-
         private static Brep Cell(double x0, double x1) => new BoundingBox(new Point3d(x0, 0, 0), new Point3d(x1, 2, 2)).ToBrep();
 
         [Fact]
@@ -139,7 +126,7 @@ namespace GraphicStatics3D.Tests
             Near(-g, -g, -g, c.ClippingBox.Min);
             Near(g, g, g, c.ClippingBox.Max);
 
-            var drawn = Draw(c);
+            var drawn = Host.Draw(c);
             Assert.Equal("DrawMeshFalseColors" + string.Concat(Enumerable.Repeat(" DrawPoint", 8)) + string.Concat(Enumerable.Repeat(" DrawCurve", 12))
                 + string.Concat(Enumerable.Repeat(" Draw3dText", 26)), string.Join(" ", drawn.Select(d => d.Kind)));
             var mesh = (Mesh)drawn[0].Args[0];
@@ -172,14 +159,14 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(new[] { "  V: 1, Smooth", "  V: 8, Corner" }, new[] { texts[18][0], texts[25][0] });
 
             // Only the vertices asked for: no mesh, no curves, 8 labels.
-            var onlyV = Draw(Host.Solve(new DisplaySubdElements(), cube, false, null, false));
+            var onlyV = Host.Draw(Host.Solve(new DisplaySubdElements(), cube, false, null, false));
             Assert.Equal(16, onlyV.Count);
             Assert.Equal(8, onlyV.Count(d => d.Kind == "DrawPoint"));
 
             // A size that is not a number stops the solve with a warning and draws nothing.
             var nan = Host.Solve(new DisplaySubdElements(), cube, null, null, null, double.NaN);
             Assert.Equal(new[] { "Invalid input - SizeE" }, nan.Warnings());
-            Assert.Empty(Draw(nan));
+            Assert.Empty(Host.Draw(nan));
         }
 
         /// <summary>The cube without its top (z = +h): the same ids, the rim (vertices 2, 3, 7, 8; edges 2, 7, 10, 11) naked.</summary>

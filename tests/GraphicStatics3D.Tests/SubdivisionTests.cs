@@ -18,21 +18,6 @@ namespace GraphicStatics3D.Tests
         /// <summary>Two unit boxes side by side along X, sharing the face x = 1: 11 unique faces, the shared one inner.</summary>
         private static List<Brep> TwoBoxes() => new List<Brep> { Box(0, 0, 0, 1, 1, 1), Box(1, 0, 0, 2, 1, 1) };
 
-        /// <summary>Volume by the divergence theorem over each face's boundary, run as the face runs it (positive for outward faces).</summary>
-        private static double Volume(Brep b)
-        {
-            double v = 0;
-            foreach (var f in b.Faces)
-            {
-                var segs = f.DuplicateFace(false).DuplicateNakedEdgeCurves(true, true);
-                var n = Vector3d.Zero;
-                foreach (var c in segs) n += Vector3d.CrossProduct(c.PointAtStart - Point3d.Origin, c.PointAtEnd - Point3d.Origin);
-                Point3d a = segs[0].PointAtStart;
-                v += (n.X * a.X + n.Y * a.Y + n.Z * a.Z) / 6;
-            }
-            return v;
-        }
-
         private static Point3d Mid(Brep b) => b.GetBoundingBox(true).Center;
 
         private static void Near(double x, double y, double z, Point3d actual) =>
@@ -44,7 +29,7 @@ namespace GraphicStatics3D.Tests
             var list = cells.ToList();
             Assert.All(list, b => Assert.True(b.IsValid && b.IsSolid));
             var want = expected.SelectMany(e => Enumerable.Repeat(e.volume, e.count)).OrderBy(v => v).ToList();
-            var got = list.Select(Volume).OrderBy(v => v).ToList();
+            var got = list.Select(Host.Volume).OrderBy(v => v).ToList();
             Assert.Equal(want.Count, got.Count);
             for (int i = 0; i < want.Count; i++) Assert.Equal(want[i], got[i], 9);
         }
@@ -80,7 +65,7 @@ namespace GraphicStatics3D.Tests
             var cells = Host.Solve(new SubdivideWithThickness(), Box(0, 0, 0, 2, 2, 2), 1, true, false).Out<Brep>(0);
             var inner = Host.Solve(new SelectPolyhedra(), cells, 2);
             Assert.Equal(new[] { 6 }, inner.Out<int>(1));
-            Assert.Equal(0.125, Volume(inner.Out<Brep>(0).Single()), 9);
+            Assert.Equal(0.125, Host.Volume(inner.Out<Brep>(0).Single()), 9);
             Assert.Equal(new[] { false, false, false, false, false, false, true }, inner.Out<bool>(2));
             var outer = Host.Solve(new SelectPolyhedra(), cells, 1);
             Assert.Equal(Enumerable.Range(0, 6), outer.Out<int>(1));
@@ -145,7 +130,7 @@ namespace GraphicStatics3D.Tests
             // cube [0.75, 1.25]³ and the six cells around it share the rest.
             var cells = Host.Solve(new SubdivideWithThickness(), Box(0, 0, 0, 2, 2, 2), 1, true, true).Out<Brep>(0);
             Cells(cells, (6, 1.3125), (1, 0.125));
-            var core = cells.Single(b => Math.Abs(Volume(b) - 0.125) < 1e-9).GetBoundingBox(true);
+            var core = cells.Single(b => Math.Abs(Host.Volume(b) - 0.125) < 1e-9).GetBoundingBox(true);
             Near(0.75, 0.75, 0.75, core.Min);
             Near(1.25, 1.25, 1.25, core.Max);
 
@@ -164,7 +149,7 @@ namespace GraphicStatics3D.Tests
             Assert.True(final.IsSolid);
             Assert.Equal(4, final.Faces.Count);
             // The unit polyhedron is the regular tetrahedron whose faces touch the unit sphere.
-            Assert.Equal(8 * Math.Sqrt(3), Volume(c.Out<Brep>(1).Single()), 9);
+            Assert.Equal(8 * Math.Sqrt(3), Host.Volume(c.Out<Brep>(1).Single()), 9);
 
             var areas = c.Out<double>(2);
             var success = c.Out<double>(3);
@@ -195,7 +180,7 @@ namespace GraphicStatics3D.Tests
             var axes = new List<Vector3d> { Vector3d.XAxis, -Vector3d.XAxis, Vector3d.YAxis, -Vector3d.YAxis, Vector3d.ZAxis, -Vector3d.ZAxis };
             var none = Host.Solve(new AreaControlledPolyhedron(), null, axes);
             Assert.Equal(2, Errors(none).Count);
-            Assert.Equal(8, Volume(none.Out<Brep>(1).Single()), 9);
+            Assert.Equal(8, Host.Volume(none.Out<Brep>(1).Single()), 9);
             Assert.Equal(0, none.Out<Brep>(0).Single().Faces.Count);
             Assert.Empty(none.Out(2));
             Assert.Equal(0, none.Out<int>(4).Single());
@@ -295,11 +280,11 @@ namespace GraphicStatics3D.Tests
             var l3 = Subdivision.SubdividePolyhedron(cube, 3, Tol);
             Assert.Equal(6 * 5 + 24 * 4, l3.Count);
             Assert.All(l3, b => Assert.True(b.IsSolid));
-            Assert.Equal(8, l3.Sum(Volume), 9);
+            Assert.Equal(8, l3.Sum(Host.Volume), 9);
 
             // A tetrahedron splits into 4 equal tetrahedra per level.
             var tet = Host.Solve(new BrepPlatonic(), null, 0, 2, 2.0).Out<Brep>(1)[0];
-            double v = Volume(tet);
+            double v = Host.Volume(tet);
             Cells(Subdivision.SubdividePolyhedron(tet, 2, Tol), (16, v / 16));
         }
 

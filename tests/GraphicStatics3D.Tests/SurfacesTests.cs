@@ -13,26 +13,11 @@ namespace GraphicStatics3D.Tests
         /// <summary>Area of the 64-gon that stands for a circle of radius 1.</summary>
         private static readonly double Circle64 = 32 * Math.Sin(2 * Math.PI / 64);
 
-        /// <summary>Volume by the divergence theorem over each face's boundary loops (positive for outward faces).</summary>
-        private static double Volume(Brep b)
-        {
-            double v = 0;
-            foreach (var f in b.Faces)
-            {
-                var segs = f.DuplicateFace(false).DuplicateNakedEdgeCurves(true, true);
-                var n = Vector3d.Zero;
-                foreach (var c in segs) n += Vector3d.CrossProduct(c.PointAtStart - Point3d.Origin, c.PointAtEnd - Point3d.Origin);
-                Point3d a = segs[0].PointAtStart;
-                v += (n.X * a.X + n.Y * a.Y + n.Z * a.Z) / 6;
-            }
-            return v;
-        }
-
         /// <summary>A closed solid of this volume whose bounding box runs from z0 to z1.</summary>
         private static void Solid(Brep b, double volume, double z0, double z1, double tol = 1e-9)
         {
             Assert.True(b.IsSolid && b.IsValid);
-            Assert.Equal(volume, Volume(b), tol);
+            Assert.Equal(volume, Host.Volume(b), tol);
             var bb = b.GetBoundingBox(true);
             Assert.Equal(new[] { z0, z1 }, new[] { bb.Min.Z, bb.Max.Z }, new Tol(1e-9));
         }
@@ -246,11 +231,11 @@ namespace GraphicStatics3D.Tests
             var c = Host.Solve(new SweepCircle(), Rails(), 0.2, 7.0, true, false).Out<Brep>(0);
             Solid(c[0], 0.04 * Circle64 * 7, 0, 3.2);
             Assert.True(c[1].IsSolid);
-            Assert.Equal(0.04 * Circle64 * skew, Volume(c[1]), 1e-3 * Volume(c[1]));
+            Assert.Equal(0.04 * Circle64 * skew, Host.Volume(c[1]), 1e-3 * Host.Volume(c[1]));
             var r = Host.Solve(new SweepRectangle(), Rails(), 0.2, 0.1, null, null, true, false).Out<Brep>(0);
             Solid(r[0], 0.08 * 7, 0, 3.2);
             Assert.True(r[1].IsSolid);
-            Assert.Equal(0.08 * skew, Volume(r[1]), 1e-12);
+            Assert.Equal(0.08 * skew, Host.Volume(r[1]), 1e-12);
 
             // A closed rail closes the tube on itself: no caps.
             Curve Ring() => Poly(0, 0, 0, 4, 0, 0, 4, 4, 0, 0, 0, 0);
@@ -269,7 +254,7 @@ namespace GraphicStatics3D.Tests
         [Fact]
         public void SweepSectionsClampTheirMeasures()
         {
-            double Area(GH_Component c) => Volume(c.Out<Brep>(0).Single());
+            double Area(GH_Component c) => Host.Volume(c.Out<Brep>(0).Single());
             var rail = Rail(0, 0, 0, 1);
             double apothem = Math.Sqrt(0.5) * 0.75;
             var cases = new (GH_Component c, double area)[]
