@@ -134,8 +134,11 @@ namespace GraphicStatics3D
                 }
 
                 // Sorted only to read the smallest and largest force for the remap source domain.
+                // When every force is equal, each is the largest: the domain ends at it, so each
+                // arrow takes the largest preview size and the strongest colour.
                 dummy_F.Sort();
                 Interval F_domain = new Interval(dummy_F[0], dummy_F[dummy_F.Count - 1]);
+                if (F_domain.Length == 0) F_domain = new Interval(F_domain.Max - 1, F_domain.Max);
                 foreach (var edge in L_edges)
                 {
                     double F = edge.ForceIntensity;

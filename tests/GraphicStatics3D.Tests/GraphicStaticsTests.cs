@@ -153,6 +153,22 @@ namespace GraphicStatics3D.Tests
         }
 
         [Fact]
+        public void UpdateForceIntensityGivesEqualForcesTheLargestArrowAndColour()
+        {
+            // Two unit cubes sharing a face: all 11 faces have area 1, so every force is the one given.
+            var cubes = new[] { 0, 1 }.Select(x => new Box(Plane.WorldXY, new Interval(x, x + 1), new Interval(0, 1), new Interval(0, 1)).ToBrep()).ToList();
+            var solved = Host.Solve(new EndFormSolver(), Direct(cubes), false, true).Out<GS3D>(0).Single();
+            var c = Host.Solve(new UpdateForceIntensity(), solved, 0, 10.0, null, 2);
+            Assert.Equal(Enumerable.Repeat(10.0, 11), c.Out<double>(4), new Tol(9));
+            Assert.Equal(11, c.Out<Mesh>(2).Count);
+            Assert.True(c.Out<Mesh>(1).Single().IsValid);
+            Assert.Equal(Enumerable.Repeat(System.Drawing.Color.FromArgb(255, 0, 200, 225), 11), c.Out<System.Drawing.Color>(5));
+            // Each arrow takes the top of the preview domain, whatever its bottom.
+            var other = Host.Solve(new UpdateForceIntensity(), solved, 0, 10.0, new Interval(0.5, 1), 2).Out<Mesh>(2);
+            Assert.Equal(c.Out<Mesh>(2).Select(m => m.GetBoundingBox(true).Diagonal.Length), other.Select(m => m.GetBoundingBox(true).Diagonal.Length));
+        }
+
+        [Fact]
         public void ExtractEdgeGivesTheInnerEdgeAndItsNeighbours()
         {
             var c = Host.Solve(new ExtractEdge(), Solved(), 3);
