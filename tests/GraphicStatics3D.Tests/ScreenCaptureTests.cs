@@ -7,6 +7,7 @@ using System.Linq;
 using Grasshopper.Kernel;
 using Rhino;
 using Rhino.Display;
+using Rhino.Geometry;
 using Xunit;
 
 namespace GraphicStatics3D.Tests
@@ -140,7 +141,7 @@ namespace GraphicStatics3D.Tests
         }
 
         [Fact]
-        public void CaptureSettingsFollowTheDrawingOptionsColourAndMargins()
+        public void CaptureSettingsFollowTheDrawingOptionsAndColour()
         {
             RhinoView view = RhinoDoc.ActiveDoc.Views.ActiveView;
             ViewCaptureSettings Make(List<int> drawings, int colour, List<double> margins, bool transparent = false)
@@ -161,11 +162,32 @@ namespace GraphicStatics3D.Tests
             Assert.Equal((true, true, true, 600.0, false), (opaque.DrawBackground, opaque.DrawBackgroundBitmap, opaque.DrawWallpaper, opaque.Resolution, opaque.DrawMargins));
             var clear = Make(null, 0, null, true);
             Assert.Equal((false, false, false), (clear.DrawBackground, clear.DrawBackgroundBitmap, clear.DrawWallpaper));
+        }
 
-            // Margins come in as left, top, right, bottom and go to the capture as such.
-            var framed = Make(null, 0, new List<double> { 10, 20, 30, 40 });
-            Assert.True(framed.DrawMargins);
-            Assert.Equal(new[] { 10.0, 30, 20, 40 }, framed.MarginsMm);
+        [Fact]
+        public void CaptureDrawsInsideTheMarginsLeftTopRightBottom()
+        {
+            // 127 dpi is 5 pixels a millimetre: margins of 5, 10, 20 and 40 mm leave x 25..400 and y 50..300 of 500 x 500.
+            Guid box = RhinoDoc.ActiveDoc.Objects.AddBox(new Box(Plane.WorldXY, new Interval(0, 2), new Interval(0, 1), new Interval(0, 1)), null);
+            try
+            {
+                var settings = Settings(0, null, false, null, 0, 1.0, 1.0, 127, new List<double> { 5, 10, 20, 40 });
+                var path = Host.Solve(new ScreenCapture(), true, dir, "m", 1, 500, 500, settings).Out<string>(0).Single();
+                int x0 = 500, y0 = 500, x1 = -1, y1 = -1;
+                using (var b = new Bitmap(path + ".png"))
+                {
+                    Color background = b.GetPixel(0, 0);
+                    for (int x = 0; x < 500; x++)
+                        for (int y = 0; y < 500; y++)
+                            if (b.GetPixel(x, y) != background) { x0 = Math.Min(x0, x); y0 = Math.Min(y0, y); x1 = Math.Max(x1, x); y1 = Math.Max(y1, y); }
+                }
+                // The drawing sits in the middle of that area and fills 90% of it one way.
+                Assert.True(x0 >= 25 && x1 <= 400 && y0 >= 50 && y1 <= 300, $"drawn in {x0}..{x1} x {y0}..{y1}");
+                Assert.InRange((x0 + x1) / 2.0, 211.5, 213.5);
+                Assert.InRange((y0 + y1) / 2.0, 174, 176);
+                Assert.True(Math.Abs(x1 - x0 - 337.5) <= 2 || Math.Abs(y1 - y0 - 225) <= 2, $"drawn in {x0}..{x1} x {y0}..{y1}");
+            }
+            finally { RhinoDoc.ActiveDoc.Objects.Delete(box, true); }
         }
 
         [Fact]

@@ -77,7 +77,7 @@ namespace Rhino.Display
 
         internal readonly RhinoView View;
         internal readonly Size MediaSize;
-        /// <summary>Left, right, top and bottom margins in millimetres.</summary>
+        /// <summary>Left, top, right and bottom margins in millimetres.</summary>
         internal double[] MarginsMm = new double[4];
 
         public bool DrawAxis { get; set; }
@@ -96,10 +96,10 @@ namespace Rhino.Display
         public double Resolution { get; set; }
         public double WireThicknessScale { get; set; } = 1;
 
-        public void SetMargins(UnitSystem lengthUnits, double left, double right, double top, double bottom)
+        public void SetMargins(UnitSystem lengthUnits, double left, double top, double right, double bottom)
         {
             if (lengthUnits != UnitSystem.Millimeters) throw new NotImplementedException("stand-in: ViewCaptureSettings.SetMargins (units other than millimetres)");
-            MarginsMm = new[] { left, right, top, bottom };
+            MarginsMm = new[] { left, top, right, bottom };
         }
     }
 
@@ -139,8 +139,8 @@ namespace Rhino.Display
             float uMin = all.Min(p => p.X), uMax = all.Max(p => p.X), vMin = all.Min(p => p.Y), vMax = all.Max(p => p.Y);
 
             double mmToPx = settings.DrawMargins ? settings.Resolution / 25.4 : 0;
-            float left = (float)(settings.MarginsMm[0] * mmToPx), right = (float)(settings.MarginsMm[1] * mmToPx);
-            float top = (float)(settings.MarginsMm[2] * mmToPx), bottom = (float)(settings.MarginsMm[3] * mmToPx);
+            float left = (float)(settings.MarginsMm[0] * mmToPx), top = (float)(settings.MarginsMm[1] * mmToPx);
+            float right = (float)(settings.MarginsMm[2] * mmToPx), bottom = (float)(settings.MarginsMm[3] * mmToPx);
             var area = new RectangleF(left, top, width - left - right, height - top - bottom);
             if (area.Width < 1 || area.Height < 1) area = new RectangleF(0, 0, width, height);
 
