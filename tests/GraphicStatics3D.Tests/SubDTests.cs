@@ -33,12 +33,13 @@ namespace GraphicStatics3D.Tests
         public void SetSubDEdgesCreasesTheGivenEdgesOfACopyAndLeavesTheOthers()
         {
             // Edge 1 joins vertices 1-2, edge 2 vertices 2-3. The first crease at a vertex makes it a
-            // Corner, a second one (counted before) a Dart. One flag serves every id.
+            // Corner, a second one (counted before) a Dart, which the update re-derives as Crease
+            // from its two crease edges. One flag serves every id.
             var cube = Cube();
             var c = Host.Solve(new SetSubDEdges(), new List<SubD> { cube, Cube(1, 5) }, new List<int> { 1, 2 }, true);
             var outs = c.Out<SubD>(0);
             Assert.Equal(2, outs.Count);
-            Assert.All(outs, s => Assert.Equal(("KDKSSSSS", "CCSSSSSSSSSS"), (VertexTags(s), EdgeTags(s))));
+            Assert.All(outs, s => Assert.Equal(("KCKSSSSS", "CCSSSSSSSSSS"), (VertexTags(s), EdgeTags(s))));
             Assert.Equal(("SSSSSSSS", "SSSSSSSSSSSS"), (VertexTags(cube), EdgeTags(cube)));
 
             // No ids: the SubD passes through with a remark. Ids all out of range: a warning, no output.
@@ -54,11 +55,12 @@ namespace GraphicStatics3D.Tests
         public void SetSubDVerticesMakesTheGivenVerticesCornersOrSmooth()
         {
             // Vertex 8 (edges 7, 8, 10) becomes a Corner and creases its edges; vertex 7 then goes
-            // Smooth and smooths its edges 6, 7, 11, undoing edge 7.
+            // Smooth and smooths its edges 6, 7, 11, undoing edge 7. The update makes the Smooth
+            // far ends of the creased edges 8 and 10 (vertices 2 and 5) Darts.
             var c = Host.Solve(new SetSubDVertices(), new List<SubD> { Cube(), Cube(1, 5) }, new List<int> { 8, 7 }, new List<bool> { true, false });
             var outs = c.Out<SubD>(0);
             Assert.Equal(2, outs.Count);
-            Assert.All(outs, s => Assert.Equal(("SSSSSSSK", "SSSSSSSCSCSS"), (VertexTags(s), EdgeTags(s))));
+            Assert.All(outs, s => Assert.Equal(("SDSSDSSK", "SSSSSSSCSCSS"), (VertexTags(s), EdgeTags(s))));
 
             var outside = Host.Solve(new SetSubDVertices(), Cube(), new List<int> { 9 }, true);
             Assert.Equal(new[] { "Invalid operation: Not enough valid vertex indices" }, outside.Warnings());
@@ -68,7 +70,7 @@ namespace GraphicStatics3D.Tests
         [Fact]
         public void OffsetSubDMovesTheControlNetAndKeepsTheTags()
         {
-            // The last vertex made a Corner first (edges 7, 8, 10 creased), as a user would wire it.
+            // The last vertex made a Corner first (edges 7, 8, 10 creased, their far ends 2, 5, 7 Darts), as a user would wire it.
             var tagged = Host.Solve(new SetSubDVertices(), new List<SubD> { Cube(), Cube(2, 10) }, 8, true).Out<SubD>(0);
             var c = Host.Solve(new OffsetSubD(), tagged);
             var outs = c.Out<SubD>(0);
@@ -86,7 +88,7 @@ namespace GraphicStatics3D.Tests
                     var cx = 10 * k;
                     Near(cx + 3 * Math.Sign(p.X - cx), 3 * Math.Sign(p.Y), 3 * Math.Sign(p.Z), s.Vertices.Find(i + 1).ControlNetPoint, 1e-5);
                 }
-                Assert.Equal(("SSSSSSSK", "SSSSSSCCSCSS"), (VertexTags(s), EdgeTags(s)));
+                Assert.Equal(("SDSSDSDK", "SSSSSSCCSCSS"), (VertexTags(s), EdgeTags(s)));
             }
 
             var nan = Host.Solve(new OffsetSubD(), Cube(), double.NaN);
@@ -118,8 +120,9 @@ namespace GraphicStatics3D.Tests
         [Fact]
         public void DisplaySubdElementsDrawsTheFacesEdgesVerticesAndTheirLabels()
         {
-            // The cube of edge 4 with vertex 8 a Corner and its edges 7, 8, 10 creased.
-            var cube = Host.Solve(new SetSubDVertices(), Cube(), 8, true).Out<SubD>(0)[0];
+            // The cube of edge 4 with the three edges at vertex 8 (7, 8, 10) creased: the update makes vertex 8 a Corner.
+            var cube = Host.Solve(new SetSubDEdges(), Cube(), new List<int> { 7, 8, 10 }, true).Out<SubD>(0)[0];
+            Assert.Equal(("SKSSKSKK", "SSSSSSCCSCSS"), (VertexTags(cube), EdgeTags(cube)));
             var c = Host.Solve(new DisplaySubdElements(), cube, null, 0.5);
             // The clipping box grows by a fifth of the diagonal 4√3 on every side.
             double g = 2 + 0.8 * Math.Sqrt(3);
@@ -133,9 +136,9 @@ namespace GraphicStatics3D.Tests
             Assert.Equal((8, 6), (mesh.Vertices.Count, mesh.Faces.Count));
             Assert.All(mesh.VertexColors, col => Assert.Equal(Color.FromArgb(100, 207, 226, 230), col));
 
-            // Points: the smooth ones size 5, the corner 8, each in its tag's colour.
+            // Points: the smooth ones size 5, the corners 8, each in its tag's colour.
             var points = drawn.Skip(1).Take(8).Select(d => d.Args).ToList();
-            Assert.Equal(new[] { 5, 5, 5, 5, 5, 5, 5, 8 }, points.Select(a => (int)a[2]));
+            Assert.Equal(new[] { 5, 8, 5, 5, 8, 5, 8, 8 }, points.Select(a => (int)a[2]));
             Assert.Equal(Color.FromArgb(48, 191, 167), points[0][3]);
             Assert.Equal(Color.FromArgb(48, 120, 191), points[7][3]);
             Near(2, -2, 2, (Point3d)points[7][0]);
@@ -187,11 +190,12 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(new[] { 2, 7, 10, 11 }, Enumerable.Range(1, 12).Where(i => AA_SubD.SubDEdge_IsNaked(s, i)));
             Assert.Equal(new[] { 2, 3, 7, 8 }, Enumerable.Range(1, 8).Where(i => AA_SubD.SubDVertex_IsNaked(s, i)));
 
-            // Edge 2 smoothed: vertices 2 and 3 go Smooth though edges 10 and 11 stay creased. Edge 1
-            // creased: vertex 1 (no crease yet) and the naked vertex 2 (one) become Corners. Edge 6
-            // creased: vertex 6 a Corner, vertex 7 (two creases) keeps Crease, OR-ed into its tag.
+            // Edge 2 smoothed: vertices 2 and 3 go Smooth, and the update makes them Darts, as edges
+            // 10 and 11 stay creased. Edge 1 creased: vertex 1 (no crease yet) and the naked vertex 2
+            // (one) become Corners. Edge 6 creased: vertex 6 a Corner, and vertex 7 (two creases
+            // before, three now) a Crease OR-ed into its tag, which the update re-derives as Corner.
             Assert.True(AA_SubD.SetSubDEdge(ref s, new List<int> { 2, 1, 6 }, new List<bool> { false, true, true }, out string msg));
-            Assert.Equal(("KKSSSKCC", "CSSSSCCSSCCS"), (VertexTags(s), EdgeTags(s)));
+            Assert.Equal(("KKDSSKKC", "CSSSSCCSSCCS"), (VertexTags(s), EdgeTags(s)));
 
             // Ids out of range are dropped from the caller's list; the flags must then match it.
             var ids = new List<int> { 0, 3, 13 };

@@ -5,7 +5,8 @@
 // the control face's centre with its polygon normal, and ToBrep gives the control polygons as
 // planar Brep faces. Creating from a mesh tags edges with other than two faces Crease (the rest
 // Smooth) and vertices by their crease edges (none Smooth, 1 Dart, 2 Crease, more Corner; a vertex
-// of a single face Corner). Later tag changes are kept as set: nothing is re-derived.
+// of a single face Corner). UpdateAllTagsAndSectorCoefficients re-derives each vertex tag that does
+// not fit the vertex's crease edges; other tag changes are kept as set.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -170,8 +171,27 @@ namespace Rhino.Geometry
             return Brep.FromPolygons(F.Select(f => f.Corners.Select(v => v.Point).ToArray()));
         }
 
-        /// <summary>The stand-in keeps no evaluated surface, so there is nothing to update; tags stay as set.</summary>
-        public void UpdateAllTagsAndSectorCoefficients() { }
+        /// <summary>
+        /// Re-derives each vertex tag that does not fit the vertex's crease edges (a value that is no
+        /// tag, a Smooth vertex with crease edges, a Dart without exactly one, a Crease without exactly
+        /// two): none Smooth, one Dart, two Crease, more Corner. A Corner stays a Corner. The stand-in
+        /// keeps no sector coefficients (its surface is the control net).
+        /// </summary>
+        public void UpdateAllTagsAndSectorCoefficients()
+        {
+            foreach (var v in V)
+            {
+                int creases = v.EdgeList.Count(e => e.Tag == SubDEdgeTag.Crease);
+                bool fits = v.Tag == SubDVertexTag.Smooth ? creases == 0
+                          : v.Tag == SubDVertexTag.Dart ? creases == 1
+                          : v.Tag == SubDVertexTag.Crease ? creases == 2
+                          : Enum.IsDefined(typeof(SubDVertexTag), v.Tag);
+                if (!fits) v.Tag = creases == 0 ? SubDVertexTag.Smooth
+                                 : creases == 1 ? SubDVertexTag.Dart
+                                 : creases == 2 ? SubDVertexTag.Crease
+                                 : SubDVertexTag.Corner;
+            }
+        }
 
         /// <summary>The stand-in keeps no evaluation cache (the surface is the control net itself).</summary>
         public void ClearEvaluationCache() { }
