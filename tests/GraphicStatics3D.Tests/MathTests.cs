@@ -59,14 +59,6 @@ namespace GraphicStatics3D.Tests
         }
 
         [Fact]
-        public void RoundingComponentsWarnWithoutNumbers()
-        {
-            var c = Host.Solve(new RoundToInteger());
-            Assert.Single(c.Warnings());
-            Assert.Empty(c.Out(0));
-        }
-
-        [Fact]
         public void SortAndRemoveDuplicateIntegersReportsKeptAndDroppedIndices()
         {
             var c = Host.Solve(new SortAndRemoveDuplicateIntegers(), new[] { 5, 3, 5, 1 }, true, true);

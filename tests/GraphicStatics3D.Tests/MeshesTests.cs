@@ -232,6 +232,19 @@ namespace GraphicStatics3D.Tests
         }
     
         [Fact]
+        public void DisplayBrepElementsMeshesAFaceWithSeveralHolesToItsArea()
+        {
+            // A 4 × 3 face with a hole of radius 0.5 at (1, 1) (a 64-gon) and a square hole [2.5, 3.5] × [1, 2].
+            Curve Loop(params double[] xy) => new PolylineCurve(Enumerable.Range(0, xy.Length / 2 + 1).Select(i => new Point3d(xy[2 * i % xy.Length], xy[(2 * i + 1) % xy.Length], 0)));
+            var loops = new[] { Loop(0, 0, 4, 0, 4, 3, 0, 3), new ArcCurve(new Circle(new Plane(new Point3d(1, 1, 0), Vector3d.ZAxis), 0.5)), Loop(2.5, 1, 3.5, 1, 3.5, 2, 2.5, 2) };
+            var face = Brep.CreatePlanarBreps(loops, 1e-6).Single();
+            var mesh = (Mesh)Of(Host.Draw(Host.Solve(new DisplayBrepElements(), face)), "DrawMeshFalseColors").Single()[0];
+            double Triangle(int a, int b, int c) => Vector3d.CrossProduct(mesh.Vertices[b] - (Point3d)mesh.Vertices[a], mesh.Vertices[c] - (Point3d)mesh.Vertices[a]).Length / 2;
+            double area = mesh.Faces.Sum(f => Triangle(f.A, f.B, f.C) + (f.IsQuad ? Triangle(f.A, f.C, f.D) : 0));
+            Assert.Equal(12 - 0.25 * 32 * Math.Sin(2 * Math.PI / 64) - 1, area, 5);
+        }
+
+        [Fact]
         public void MeshElementTagsFollowTheNumberOfFacesOnEachEdgeAndFaceLabelsSitAtTheCornerAverage()
         {
             // Three quads on the edge from 0 to 1 and a triangle beside the first quad (across the edge 2-3).

@@ -1,6 +1,7 @@
 // Stand-in for the host (RhinoCommon): the static Mesh constructors. Simplified: a Brep face (a
-// planar polygon, possibly with holes) and a closed polyline are triangulated exactly by ear
-// clipping in their plane (a Brep face with 3 or 4 corners and no holes stays one triangle/quad),
+// planar polygon, with any number of holes, each bridged to the outline) and a closed polyline are
+// triangulated exactly by ear clipping in their plane, to the face's own area (a Brep face with 3
+// or 4 corners and no holes stays one triangle/quad),
 // so meshing parameters change nothing; a SubD gives its control net (its faces as triangles/quads,
 // larger faces triangulated and kept as an ngon) whatever the density, since the stand-in's SubD
 // surface is its control net; boxes and spheres are built from their parameters (UV sphere: a
@@ -303,6 +304,14 @@ namespace Rhino.Geometry
                     best = i; bestD = d;
                 }
                 if (best < 0) best = 0;
+                // a vertex that an earlier bridge doubled stands twice: take the copy whose corner holds hv
+                bool InCorner(int i)
+                {
+                    int a = ring[(i + ring.Count - 1) % ring.Count], b = ring[i], c = ring[(i + 1) % ring.Count];
+                    bool left = Cross(a, b, hv) > 0, right = Cross(b, c, hv) > 0;
+                    return Cross(a, b, c) > 0 ? left && right : left || right;
+                }
+                best = Enumerable.Range(0, ring.Count).Where(i => Same(ring[i], ring[best]) && InCorner(i)).DefaultIfEmpty(best).First();
                 // ring[best], hole from hv round to hv, back to ring[best], on along the ring
                 var splice = new List<int>();
                 for (int k = 0; k <= h.Count; k++) splice.Add(h[(hk + k) % h.Count]);
