@@ -120,15 +120,19 @@ namespace GraphicStatics3D
             // Extend the new surface on all required directions
             if (!double.IsNaN(uStart) && uStart > 1E-15)
                 newSrf = newSrf.Extend(IsoStatus.West, uStart,smooth);
+            if (newSrf == null) return false;
             if (!double.IsNaN(uEnd) && uEnd > 1E-15)
                 newSrf = newSrf.Extend(IsoStatus.East, uEnd, smooth);
+            if (newSrf == null) return false;
             if (!double.IsNaN(vStart) && vStart > 1E-15)
                 newSrf = newSrf.Extend(IsoStatus.South, vStart, smooth);
+            if (newSrf == null) return false;
             if (!double.IsNaN(vEnd) && vEnd > 1E-15)
                 newSrf = newSrf.Extend(IsoStatus.North, vEnd, smooth);
+            if (newSrf == null) return false;
 
-            // The result is true whenever the input passes the checks. A failed extension is not
-            // reported through the return value.
+            // The result is true when the input passes the checks and every requested extension
+            // succeeds.
             return true;
         }
 
