@@ -22,9 +22,10 @@ namespace GraphicStatics3D
             // are refused.
             if (d0 + d1 >= line.Length) return false;
 
-            // The offset points are built from the full Direction vector (To minus From), not from
-            // a unit vector.
-            result = new Line(line.From + line.Direction * d0, line.To - line.Direction * d1);
+            // The offset points are built from a unit direction vector, so d0 and d1 are model
+            // distances.
+            Vector3d dir = line.Direction; dir.Unitize();
+            result = new Line(line.From + dir * d0, line.To - dir * d1);
 
             if (result.IsValid && result.Length > RhinoDoc.ActiveDoc.ModelAbsoluteTolerance) return true;
             else return false;
