@@ -303,11 +303,13 @@ namespace GraphicStatics3D
                 int[] faceI = mesh.TopologyEdges.GetConnectedFaces(i);
                 if (faceI.Length != 1) continue;
                 IndexPair vI = mesh.TopologyEdges.GetTopologyVertices(i);
+                int vA = mesh.TopologyVertices.MeshVertexIndices(vI.I)[0];
+                int vB = mesh.TopologyVertices.MeshVertexIndices(vI.J)[0];
                 int vC = newMesh.Vertices.Count;
-                newMesh.Vertices.Add(mesh.Vertices[vI[0]]);
-                newMesh.Vertices.Add(mesh.Vertices[vI[1]]);
-                newMesh.Vertices.Add(newMesh.Vertices[vI[1]]);
-                newMesh.Vertices.Add(newMesh.Vertices[vI[0]]);
+                newMesh.Vertices.Add(mesh.Vertices[vA]);
+                newMesh.Vertices.Add(mesh.Vertices[vB]);
+                newMesh.Vertices.Add(newMesh.Vertices[vB]);
+                newMesh.Vertices.Add(newMesh.Vertices[vA]);
                 newMesh.Faces.AddFace(vC, vC + 1, vC + 2, vC + 3);
             }
             // The input is flipped so that its normals face away from the offset skin before the
@@ -400,8 +402,8 @@ namespace GraphicStatics3D
 
             // Define new mesh 
             newMesh = mesh.DuplicateMesh();
-            // Vertices are welded first so that topology vertex indices line up with mesh vertex
-            // indices, which the loop below uses interchangeably.
+            // Vertices are welded first so that each topology vertex maps to one mesh vertex. The
+            // loop below converts between the two index sets.
             newMesh.Vertices.CombineIdentical(true, true);
             Vector3d[] dispVec = new Vector3d[newMesh.Vertices.Count];
             int[] dispount = new int[newMesh.Vertices.Count];
@@ -417,8 +419,9 @@ namespace GraphicStatics3D
                 for (int v = 0; v < newMesh.Vertices.Count; v++)
                 {
                     // Get naked/non-naked info for vertex
-                    int[] eIndices = newMesh.TopologyVertices.ConnectedEdges(v);
-                    int[] vIndices = newMesh.TopologyVertices.ConnectedTopologyVertices(v);
+                    int tv = newMesh.TopologyVertices.TopologyVertexIndex(v);
+                    int[] eIndices = newMesh.TopologyVertices.ConnectedEdges(tv);
+                    int[] vIndices = newMesh.TopologyVertices.ConnectedTopologyVertices(tv);
                     bool dontMove = false;
                     foreach (int e in eIndices)
                     {
@@ -446,7 +449,7 @@ namespace GraphicStatics3D
                             // Neighbour positions are read from the mesh as it was before this
                             // pass, because vertices are only moved after every displacement has
                             // been collected.
-                            dispVec[v] += new Vector3d(newMesh.Vertices[vIndex] - newMesh.Vertices[v]);
+                            dispVec[v] += new Vector3d(newMesh.Vertices[newMesh.TopologyVertices.MeshVertexIndices(vIndex)[0]] - newMesh.Vertices[v]);
                             dispount[v] ++;
                         }
                     }

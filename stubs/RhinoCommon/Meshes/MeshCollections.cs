@@ -262,6 +262,10 @@ namespace Rhino.Geometry.Collections
 
         public int[] ConnectedEdges(int topologyVertexIndex) => m.Topology.TvEdges[topologyVertexIndex].ToArray();
 
+        public int[] MeshVertexIndices(int topologyVertexIndex) => m.Topology.VsOfTv[topologyVertexIndex].ToArray();
+
+        public int TopologyVertexIndex(int vertexIndex) => m.Topology.TvOfV[vertexIndex];
+
         public int[] ConnectedTopologyVertices(int topologyVertexIndex)
         {
             var t = m.Topology;

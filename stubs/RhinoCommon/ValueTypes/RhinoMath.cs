@@ -41,8 +41,8 @@ namespace Rhino
     /// <summary>A pair of indices (e.g. the two topology vertices of a mesh edge).</summary>
     public struct IndexPair
     {
-        internal int I;
-        internal int J;
+        public int I { get; set; }
+        public int J { get; set; }
         internal IndexPair(int i, int j) { I = i; J = j; }
 
         public int this[int index]
