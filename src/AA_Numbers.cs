@@ -1137,7 +1137,7 @@ namespace GraphicStatics3D
                 if (num < testNum) result.Add(true);
                 else result.Add(false);
             }
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -1167,7 +1167,7 @@ namespace GraphicStatics3D
                 if (numbers[i] < testNum) smaller.Add(i);
                 else notSmaller.Add(i);
             }
-            return false;
+            return true;
         }
 
         public static bool LargerThan(List<double> numbers, double testNum, out List<bool> result)
@@ -1191,7 +1191,7 @@ namespace GraphicStatics3D
                 if (num > testNum) result.Add(true);
                 else result.Add(false);
             }
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -1221,7 +1221,7 @@ namespace GraphicStatics3D
                 if (numbers[i] > testNum) smaller.Add(i);
                 else notSmaller.Add(i);
             }
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -1248,7 +1248,7 @@ namespace GraphicStatics3D
                 if (num > testNum - tolerance && num < testNum + tolerance) result.Add(true);
                 else result.Add(false);
             }
-            return false;
+            return true;
         }
 
         public static bool EqualTo(List<double> numbers, double testNum, double tolerance, out List<int> smaller, out List<int> notSmaller)
@@ -1274,7 +1274,7 @@ namespace GraphicStatics3D
                 if (numbers[i] > testNum - tolerance && numbers[i] < testNum + tolerance) smaller.Add(i);
                 else notSmaller.Add(i);
             }
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -1306,7 +1306,7 @@ namespace GraphicStatics3D
                 if (num > testIntv.Min - tolerance && num < testIntv.Max + tolerance) result.Add(true);
                 else result.Add(false);
             }
-            return false;
+            return true;
         }
 
         public static bool WithinInterval(List<double> numbers, Interval testIntv, double tolerance, out List<int> inside, out List<int> notInside)
@@ -1339,7 +1339,7 @@ namespace GraphicStatics3D
                 if (numbers[i] > testIntv.Min - tolerance && numbers[i] < testIntv.Max + tolerance) inside.Add(i);
                 else notInside.Add(i);
             }
-            return false;
+            return true;
         }
 
         // search
