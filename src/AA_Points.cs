@@ -1646,7 +1646,7 @@ namespace GraphicStatics3D
             closestIndices = new List<int>();
             Point3dList tempPts = originalPts.Duplicate();
 
-            for(int i=0; i<numberOfPts; i++)
+            for(int i=0; i<numberOfPts && tempPts.Count > 0; i++)
             {
                 int tempIndex = tempPts.ClosestIndex(testPt);
                 // tempPts shrinks as points are taken, so its index is mapped back to originalPts
