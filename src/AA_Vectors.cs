@@ -126,10 +126,10 @@ namespace GraphicStatics3D
         {
             offsetPlane = Plane.Unset;
             // Both candidates keep the input axes and differ only in the sign of the offset along
-            // Z. The candidate whose DistanceTo value to orientationSide is smaller is chosen.
+            // Z. The candidate whose absolute DistanceTo value to orientationSide is smaller is chosen.
             Plane testPlane1 = new Plane(inputPlane.Origin + offset * inputPlane.ZAxis, inputPlane.XAxis, inputPlane.YAxis);
             Plane testPlane2 = new Plane(inputPlane.Origin - offset * inputPlane.ZAxis, inputPlane.XAxis, inputPlane.YAxis);
-            if (testPlane1.DistanceTo(orientationSide) < testPlane2.DistanceTo(orientationSide))
+            if (Math.Abs(testPlane1.DistanceTo(orientationSide)) < Math.Abs(testPlane2.DistanceTo(orientationSide)))
                 offsetPlane = new Plane(testPlane1);
             else
                 offsetPlane = new Plane(testPlane2);
