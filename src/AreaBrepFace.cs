@@ -96,7 +96,7 @@ namespace GraphicStatics3D
                 }
             }
             GlobalPolyVertConnectivity = new List<int>();
-            if (Polyline != null && Polyline.IsValid && Polyline.Length > 2)
+            if (Polyline != null && Polyline.IsValid && Polyline.Count > 2)
             {
                 //Global polyline vertices connectivity
                 for (int i = 0; i < Polyline.Count; i++)
