@@ -93,7 +93,7 @@ namespace GraphicStatics3D
             // Sections come grouped per rail station, so step is the number of curves in one
             // section. With resolution 5 and 4 segments per section, 20 curves give step 4, and
             // each pass lofts segment i through all five stations.
-            Int32 step = Convert.ToInt32(crossSections.Count / resolution);
+            Int32 step = Convert.ToInt32(crossSections.Count / Math.Max(resolution, 3));
             List<Brep> loftedBreps = new List<Brep>();
             for (int i = 0; i < step; i++)
             {
@@ -121,7 +121,7 @@ namespace GraphicStatics3D
             if (cap)
             {
                 Brep[] brepArray = Brep.JoinBreps(loftedBreps, tolerance);
-                Brep[] patch = Brep.CreatePlanarBreps(brepArray[0].DuplicateNakedEdgeCurves(true, false), tolerance);
+                Brep[] patch = (brepArray != null && brepArray.Length > 0) ? Brep.CreatePlanarBreps(brepArray[0].DuplicateNakedEdgeCurves(true, false), tolerance) : null;
                 if (patch != null && patch.Length > 0)
                 {
                     foreach (Brep currentBrep in patch)
