@@ -70,8 +70,8 @@ namespace GraphicStatics3D
       this.MaterialIndex = materialIndex;
       this.PlotWeight = plotWeight;
       this.UserKeys = new List<string>();
-      // Keys are trimmed and then dropped if empty, but values are copied untouched, so a blank
-      // key shifts every later key out of line with its value. A null list throws here.
+      // Keys are trimmed and then dropped if empty, and the value at the same position is
+      // dropped with them, so later keys stay in line with their values. A null list throws here.
       foreach (string i in userKeys)
       {
         string key = i;
@@ -85,9 +85,14 @@ namespace GraphicStatics3D
         }
       }
       this.UserValues = new List<string>();
+      int valueIndex = 0;
       foreach (string i in userValues)
       {
-        this.UserValues.Add(i);
+        if (valueIndex >= userKeys.Count || !String.IsNullOrWhiteSpace(userKeys[valueIndex]))
+        {
+          this.UserValues.Add(i);
+        }
+        valueIndex++;
       }
     }
   }
