@@ -64,6 +64,9 @@ namespace GraphicStatics3D
             DA.GetData(5, ref DisplayVertices);
             DA.GetData(6, ref VertTextSize);
 
+            // The previewed trees are cleared first, so a solve that ends with a warning below
+            // draws nothing of the last brep.
+            Text3D_Text.Clear(); Points.Clear(); Curves.Clear(); Meshes.Clear();
             // Geometry is checked after all inputs are read. A null, invalid or empty brep ends
             // the solve with a warning.
             if (brep == null || !brep.IsValid || brep.Faces.Count < 1 || brep.Vertices.Count < 1) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Brep"); return; }

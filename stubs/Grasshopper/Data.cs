@@ -93,6 +93,8 @@ namespace Grasshopper
             branch.AddRange(data);
         }
 
+        public void Clear() => structure.Clear();
+
         public void AddRange(IEnumerable<T> data) => AddRange(data, structure.PathCount > 0 ? structure.Paths[structure.PathCount - 1] : new GH_Path(0));
 
         public IList<List<T>> Branches => structure.Branches;
