@@ -66,6 +66,11 @@ namespace GraphicStatics3D
             SubD subDInput = new SubD();
             DA.GetData(0, ref subDInput);
 
+            Points = null;
+            Curves = null;
+            Text3D_Text = null;
+            Meshes = null;
+
             bool bF = true, bE = true, bV = true;
             double sF = 0.25, sE = 0.25, sV = 0.25;
 
@@ -91,7 +96,7 @@ namespace GraphicStatics3D
             }
 
             // IsInfinity already covers negative infinity; any non-finite size stops the solve
-            // before any tree is rebuilt, so the previous preview stays.
+            // with the previous preview already cleared.
             if (Double.IsNaN(sF) || Double.IsInfinity(sF) || Double.IsNegativeInfinity(sF))
             {
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - SizeF");
