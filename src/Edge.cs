@@ -100,10 +100,11 @@ namespace GraphicStatics3D
 
             // Requires Connectivity_Face to be set and to have attributes already; otherwise
             // Normal is Unset and Area is NaN.
-            Direction = Connectivity_Face.Normal;
-            // Direction is a property holding a struct, so Unitize works on a returned copy and
-            // the stored vector keeps its length.
-            Direction.Unitize();
+            // Direction is a property holding a struct, so the vector is unitized in a local copy
+            // before it is stored.
+            Vector3d direction = Connectivity_Face.Normal;
+            direction.Unitize();
+            Direction = direction;
 
             // Every edge is set to compression; AngleDeg is set to -1 as a placeholder value.
             ForceType = ForceType.Compression;
