@@ -171,7 +171,7 @@ namespace GraphicStatics3D
             GenerateCrossSectionsWithMapping(edgeLine.ToNurbsCurve(), radius, sides, resolution, fillet, scaling, rotation, twist, tolerance, out List<Curve> crossSections, out Point3dList _);
 
             // Sorting the crossSections
-            Int32 step = Convert.ToInt32(crossSections.Count / resolution);
+            Int32 step = Convert.ToInt32(crossSections.Count / Math.Max(resolution, 3));
 
             // Lofting it
             List<Brep> loftedBreps = new List<Brep>();
@@ -188,7 +188,7 @@ namespace GraphicStatics3D
                     loftedBreps.Add(brepArray[0]);
             }
             // Caps are built only from naked edges of the first piece of the join.
-            if (cap)
+            if (cap && loftedBreps.Count > 0)
             {
                 Brep[] brepArray = Brep.JoinBreps(loftedBreps, tolerance);
                 Curve[] curveArray = brepArray[0].DuplicateNakedEdgeCurves(true, false);
