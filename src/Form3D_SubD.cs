@@ -761,7 +761,7 @@ namespace GraphicStatics3D
 
                 #region get face shape
                 // The lookup result is not checked for null before PolyRelaxed is read.
-                Polyline facePolyRelaxed = Face3D.FindIndex(Faces3D, e.Edge.Connectivity_Face.Index).PolyRelaxed;
+                Polyline facePolyRelaxed = Face3D.FindIndex(Faces3D, e.Edge.Connectivity_Face.Index).PolyRelaxed.Duplicate();
 
                 //close polylines so all faces will be generated
                 facePolyRelaxed.Add(facePolyRelaxed[0]);
