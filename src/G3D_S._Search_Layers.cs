@@ -206,7 +206,7 @@ namespace GraphicStatics3D
                         geometry.Add(cvrt, path);
                         gNames.Add(rO.Name, path);
                         gTypes.Add(cvrt.TypeName, path);
-                        gColours.Add(rO.Attributes.ObjectColor, path);
+                        gColours.Add(rO.Attributes.DrawColor(rhinoDoc), path);
                         gVisibility.Add(rO.Attributes.Visible, path);
                         gID.Add(rO.Id.ToString(), path);
                         var layer = rhinoDoc.Layers.FindIndex(rO.Attributes.LayerIndex);

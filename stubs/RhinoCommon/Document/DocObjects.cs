@@ -137,6 +137,11 @@ namespace Rhino.DocObjects
         /// <summary>Set by ObjectTable.Lock/Unlock.</summary>
         internal bool Locked;
 
+        /// <summary>The colour the object shows: its layer's colour when the colour comes from the
+        /// layer, else ObjectColor (the stand-in has no materials and no parents).</summary>
+        public Color DrawColor(RhinoDoc document) =>
+            ColorSource == ObjectColorSource.ColorFromLayer && document?.Layers.FindIndex(LayerIndex) is Layer layer ? layer.Color : ObjectColor;
+
         public int UserStringCount => userStrings.Count;
 
         /// <summary>A copy of the key/value pairs, in the order they were first set.</summary>
