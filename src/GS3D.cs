@@ -91,6 +91,8 @@ namespace GraphicStatics3D
                 FormDiagram = null;
                 AngleDomain = new Interval(double.NaN, double.NaN);
                 ForcesDomain = new Interval(double.NaN, double.NaN);
+                errorMessage = "Division of the solid failed.";
+                return;
             }
             // create force diagram
             this.ForceDiagram = new ForceD(segments, tolerance, parallel, out errorMessage);
