@@ -717,7 +717,12 @@ namespace GraphicStatics3D
                 // The caps come from the naked edges of the joined strips, which are the open
                 // profile loops at the two rail ends. These loops are filled with planar faces.
                 var polillaStrip = Brep.JoinBreps(strips, tolerance);
-                var nakededges = polillaStrip[0].DuplicateNakedEdgeCurves(true, false);
+                if (polillaStrip == null || polillaStrip.Length == 0)
+                {
+                    element = null;
+                    return false;
+                }
+                var nakededges = Curve.JoinCurves(polillaStrip[0].DuplicateNakedEdgeCurves(true, false), tolerance);
                 var caps = Brep.CreatePlanarBreps(nakededges, tolerance);
                 if (caps != null && caps.Length != 0)
                 {
