@@ -840,6 +840,7 @@ namespace GraphicStatics3D
                 System.Threading.Thread.Sleep(sleep_ms);
 
                 System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height);
+                bitmap.Dispose();
                 bitmap = Rhino.Display.ViewCapture.CaptureToBitmap(viewCaptureSettings);
                 // The background here is always made transparent, using the bottom-left pixel
                 // colour, whatever format is chosen.
@@ -847,6 +848,7 @@ namespace GraphicStatics3D
                 if (iExtension == 0) bitmap.Save(System.IO.Path.Combine(path + "_" + renderingModeNames[i] + "_" + number + ".jpg"), System.Drawing.Imaging.ImageFormat.Jpeg);
                 else if (iExtension == 1) bitmap.Save(System.IO.Path.Combine(path + "_" + renderingModeNames[i] + "_" + number + ".png"), System.Drawing.Imaging.ImageFormat.Png);
                 else bitmap.Save(System.IO.Path.Combine(path + "_" + renderingModeNames[i] + "_" + number + ".tif"), System.Drawing.Imaging.ImageFormat.Tiff);
+                bitmap.Dispose();
             }
 
             // The view is left in Shaded mode afterwards, whatever mode it showed before.
