@@ -338,8 +338,8 @@ namespace GraphicStatics3D
             indices = new List<int>();
             polyhedra = new List<Brep>();
 
-            // An empty subdivision gives null outputs, as does a null one.
-            if (subdiv == null || subdiv.Polyhedra.Count < 1)
+            // An empty subdivision gives null outputs, as does a null one or a null index list.
+            if (subdiv == null || inputInt == null || subdiv.Polyhedra.Count < 1)
             {
                 indices = null;
                 polyhedra = null;
@@ -348,8 +348,8 @@ namespace GraphicStatics3D
             else
             {
                 List<int> mod_idx = new List<int>();
-                // The guard above does not test inputInt, so a null list reaches this loop. An
-                // empty list returns empty outputs, not null ones.
+                // The guard above does not test for an empty inputInt, so an empty list returns
+                // empty outputs, not null ones.
                 for (int i = 0; i < inputInt.Count; i++)
                 {
                     int index = inputInt[i];                                            // Get index
