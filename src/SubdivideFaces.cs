@@ -106,7 +106,7 @@ namespace GraphicStatics3D
             }
             if (subdivs.Count > indicesList.Count)
             {
-                for (int i = indicesList.Count; i < subdivs.Count; i++)
+                while (subdivs.Count > indicesList.Count)
                 {
                     subdivs.RemoveAt(indicesList.Count);
                 }
