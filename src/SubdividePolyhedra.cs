@@ -113,9 +113,9 @@ namespace GraphicStatics3D
             }
             if (subdivs.Count > indicesList.Count)
             {
-                for (int i = indicesList.Count; i < subdivs.Count; i++)
+                for (int i = subdivs.Count - 1; i >= indicesList.Count; i--)
                 {
-                    subdivs.RemoveAt(indicesList.Count);
+                    subdivs.RemoveAt(i);
                 }
             }
 
