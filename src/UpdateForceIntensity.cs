@@ -253,10 +253,9 @@ namespace GraphicStatics3D
                 // Colours mSel even when it was not valid and so not output.
                 for (int j = 0; j < mSel.Vertices.Count; j++) mSel.VertexColors.SetColor(j, colSelected);
 
-                // Resets every edge to compression after the preview is built, so the colours
-                // above still reflect the incoming force types while the returned data carries
-                // only compression.
-                foreach (var edge in L_edges) edge.ForceType = Enumerations.ForceType.Compression;
+                // Sets every edge that is not in tension to compression after the preview is
+                // built, so tension members keep their force type in the returned data.
+                foreach (var edge in L_edges) if (edge.ForceType != Enumerations.ForceType.Tension) edge.ForceType = Enumerations.ForceType.Compression;
 
                 List<double> L_checkMin = new List<double>();
                 List<double> L_checkMax = new List<double>();
