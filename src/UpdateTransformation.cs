@@ -41,7 +41,7 @@ namespace GraphicStatics3D
             DA.GetData(1, ref id);
             // A default Transform is used if nothing is connected, and it must pass the validity
             // check below before any copy is made.
-            var transformation = new Transform();
+            var transformation = Transform.Identity;
             DA.GetData(2, ref transformation);
 
             var doc = Rhino.RhinoDoc.ActiveDoc;

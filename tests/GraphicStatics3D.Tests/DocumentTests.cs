@@ -286,9 +286,12 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(("B", "inst"), (moved.InstanceDefinition.Name, moved.Name));
             Near(new Point3d(10, 0, 5), Moved(Point3d.Origin, moved.InstanceXform));
 
-            var none = Host.Solve(new UpdateTransformation(), true, pt);
-            Assert.Equal(new[] { "Transformation is invalid" }, Messages(none, GH_RuntimeMessageLevel.Remark));
-            Assert.Equal(5, Objects(doc).Count);
+            // With no transform wired the copy stays in place; a transform with a NaN is refused.
+            Host.Solve(new UpdateTransformation(), true, pt);
+            Near(new Point3d(1, 2, 3), ((Rhino.Geometry.Point)Objects(doc)[5].Geometry).Location);
+            var nan = Host.Solve(new UpdateTransformation(), true, pt, Transform.Translation(new Vector3d(double.NaN, 0, 0)));
+            Assert.Equal(new[] { "Transformation is invalid" }, Messages(nan, GH_RuntimeMessageLevel.Remark));
+            Assert.Equal(6, Objects(doc).Count);
         }
 
         [Fact]

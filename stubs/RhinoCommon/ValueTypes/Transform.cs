@@ -37,23 +37,18 @@ namespace Rhino.Geometry
             }
         }
 
-        /// <summary>All entries are valid numbers and the matrix is not all zero.</summary>
+        /// <summary>All entries are valid numbers, as the host documents it (the zero matrix is valid).</summary>
         public bool IsValid
         {
             get
             {
-                bool nonZero = false;
                 for (int i = 0; i < 16; i++)
-                {
-                    double m = this[i / 4, i % 4];
-                    if (!RhinoMath.IsValidDouble(m)) return false;
-                    if (m != 0) nonZero = true;
-                }
-                return nonZero;
+                    if (!RhinoMath.IsValidDouble(this[i / 4, i % 4])) return false;
+                return true;
             }
         }
 
-        internal static Transform Identity => new Transform { M00 = 1, M11 = 1, M22 = 1, M33 = 1 };
+        public static Transform Identity => new Transform { M00 = 1, M11 = 1, M22 = 1, M33 = 1 };
 
         internal bool IsAffine => M30 == 0 && M31 == 0 && M32 == 0 && M33 == 1;
 
