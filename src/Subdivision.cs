@@ -298,7 +298,7 @@ namespace GraphicStatics3D
 
             if (sdLevels.Count > faceIndices.Count)
             {
-                for (int i = faceIndices.Count; i < sdLevels.Count; i++)
+                while (sdLevels.Count > faceIndices.Count)
                 {
                     sdLevels.RemoveAt(faceIndices.Count);
                 }
