@@ -475,7 +475,7 @@ namespace GraphicStatics3D
                     continue;
 
 
-                var polygon = Face3D.FindIndex(Faces3D, e3d.Edge.Connectivity_Face.Index).PolyRelaxed;
+                var polygon = Face3D.FindIndex(Faces3D, e3d.Edge.Connectivity_Face.Index).PolyRelaxed.Duplicate();
                 // Close the polygon so that reduction also treats the closing segment. The
                 // duplicate end point is removed afterwards so that PlaneToPlane sees distinct
                 // vertices.
