@@ -103,6 +103,10 @@ namespace GraphicStatics3D
             DA.GetData(5, ref bV);
             DA.GetData(6, ref sV);
 
+            // The previewed trees are dropped first, so a solve that ends with a warning below
+            // draws nothing of the last mesh.
+            Points = null; Curves = null; Text3D_Text = null; Meshes = null;
+
             //Check inputs
             if ((M is null || !M.IsValid || M.Faces.Count < 1 || M.Vertices.Count < 1))
                 this.AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Mesh");
