@@ -205,7 +205,7 @@ namespace GraphicStatics3D.Tests
         public void SearchLayersFindsTheObjectsByLayerNameAndType()
         {
             var doc = BakeBlock();
-            Host.Solve(new BakeObject(), true, new object[] { new Point3d(5, 5, 5), L1 }, new[] { "p", "l" }, null, "Loose", null, "Site");
+            Host.Solve(new BakeObject(), true, new object[] { new Point3d(5, 5, 5), L1 }, new[] { "p", "l" }, null, "Loose", Color.Teal, "Site");
             var c = Host.Solve(new Search_Layers(), true, new[] { "Site", "Nowhere" }, true, null, "Line");
             var lines = Branches<Line>(c, 0);
             Assert.Equal(new[] { 3, 0 }, lines.Select(b => b.Count));
@@ -218,6 +218,8 @@ namespace GraphicStatics3D.Tests
             var byName = Host.Solve(new Search_Layers(), true, "Loose", false, "p", null, true);
             Assert.Equal(new object[] { new Point3d(5, 5, 5) }, byName.Out(0));
             Assert.Equal(new[] { "Point" }, byName.Out<string>(2));
+            // The point takes its colour from its layer, so that is the colour it shows.
+            Assert.Equal(new[] { Color.Teal }, byName.Out<Color>(3));
             Assert.Empty(Host.Solve(new Search_Layers(), true, "Blocks", false, null, null, false).Out(0));
             var noLayers = Host.Solve(new Search_Layers(), true);
             Assert.Equal(new[] { "There are no input layers" }, Messages(noLayers, GH_RuntimeMessageLevel.Error));

@@ -61,6 +61,14 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(9, shell.Vertices.Count(v => Math.Abs(v.Z - 1) < 1e-6));
             Assert.Equal(9, shell.Vertices.Count(v => v.Z == 0));
 
+            // Two unit quads that do not share their vertices: the walls join the right corners too.
+            var loose = new Mesh();
+            loose.Vertices.AddVertices(new[] { new Point3d(0, 0, 0), new Point3d(1, 0, 0), new Point3d(1, 1, 0), new Point3d(0, 1, 0),
+                new Point3d(1, 0, 0), new Point3d(2, 0, 0), new Point3d(2, 1, 0), new Point3d(1, 1, 0) });
+            loose.Faces.AddFace(0, 1, 2, 3);
+            loose.Faces.AddFace(4, 5, 6, 7);
+            Assert.True(Host.Solve(new OffsetMesh(), loose, 1.0, true, 50).Out<Mesh>(0).Single().IsSolid);
+
             Assert.Equal(new[] { "Invalid input - Mesh" }, Host.Solve(new OffsetMesh()).Warnings());
         }
 
@@ -196,7 +204,10 @@ namespace GraphicStatics3D.Tests
             Near(-m, -m, -m, c.ClippingBox.Min);
             Near(2 + m, 1 + m, m, c.ClippingBox.Max);
 
-            Assert.Equal(new[] { "Invalid input - Mesh" }, Host.Solve(new DisplayMeshElements(), new Mesh()).Warnings());
+            // An empty mesh stops the solve with a warning, and nothing of the last mesh is drawn.
+            foreach (var p in c.Params.Input) p.ClearData();
+            Assert.Equal(new[] { "Invalid input - Mesh" }, Host.Solve(c, new Mesh()).Warnings());
+            Assert.Empty(Host.Draw(c));
         }
 
         [Fact]
@@ -228,7 +239,10 @@ namespace GraphicStatics3D.Tests
             Assert.All(Of(drawn, "DrawPoint"), a => Assert.Equal(5, a[2]));
             Assert.Equal((12, 8), (Of(drawn, "DrawCurve").Count, Of(drawn, "DrawPoint").Count));
 
-            Assert.Equal(new[] { "Invalid input - SizeE" }, Host.Solve(new DisplayBrepElements(), cube, null, null, null, double.NaN).Warnings());
+            // A size that is not a number stops the solve with a warning, and nothing of the last brep is drawn.
+            foreach (var p in c.Params.Input) p.ClearData();
+            Assert.Equal(new[] { "Invalid input - SizeE" }, Host.Solve(c, cube, null, null, null, double.NaN).Warnings());
+            Assert.Empty(Host.Draw(c));
         }
     
         [Fact]

@@ -166,8 +166,10 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(16, onlyV.Count);
             Assert.Equal(8, onlyV.Count(d => d.Kind == "DrawPoint"));
 
-            // A size that is not a number stops the solve with a warning and draws nothing.
-            var nan = Host.Solve(new DisplaySubdElements(), cube, null, null, null, double.NaN);
+            // A size that is not a number stops the solve with a warning and draws nothing, also
+            // where the component drew a SubD before.
+            foreach (var p in c.Params.Input) p.ClearData();
+            var nan = Host.Solve(c, cube, null, null, null, double.NaN);
             Assert.Equal(new[] { "Invalid input - SizeE" }, nan.Warnings());
             Assert.Empty(Host.Draw(nan));
         }
