@@ -49,38 +49,38 @@ namespace GraphicStatics3D
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            Mesh inMesh_7e5ee12a = null;
+            Mesh mesh = null;
             // GetData leaves the local unchanged when nothing is connected, so null here means no
             // mesh was supplied.
-            DA.GetData(0, ref inMesh_7e5ee12a);
+            DA.GetData(0, ref mesh);
 
-            int inIt_5c192fbb = 50;
-            DA.GetData(1, ref inIt_5c192fbb);
+            int iterations = 50;
+            DA.GetData(1, ref iterations);
 
-            double inStrength_47297a9b = 0;
-            DA.GetData(2, ref inStrength_47297a9b);
+            double strength = 0;
+            DA.GetData(2, ref strength);
 
-            bool inOnm_286ccf8e = true;
-            DA.GetData(3, ref inOnm_286ccf8e);
+            bool onMesh = true;
+            DA.GetData(3, ref onMesh);
 
-            bool inNav_e85298ab = true;
-            DA.GetData(4, ref inNav_e85298ab);
+            bool keepNakedVertices = true;
+            DA.GetData(4, ref keepNakedVertices);
                         // Smoothing needs a non-null, valid mesh with at least one face and one
                         // vertex.
-                        if (!(inMesh_7e5ee12a != null && inMesh_7e5ee12a.IsValid && inMesh_7e5ee12a.Faces.Count >= 1 && inMesh_7e5ee12a.Vertices.Count >= 1))  { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Mesh");  }
-            else if (double.IsNaN(inStrength_47297a9b)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Strength"); }
-            else if (double.IsNaN(inIt_5c192fbb)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Iterations"); }
+                        if (!(mesh != null && mesh.IsValid && mesh.Faces.Count >= 1 && mesh.Vertices.Count >= 1))  { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Mesh");  }
+            else if (double.IsNaN(strength)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Strength"); }
+            else if (double.IsNaN(iterations)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Iterations"); }
             else
             {
                 // The call reports success through its return value and the smoothed mesh through
                 // the out argument. Both are checked before anything is output.
-                var outTrueFalse_56fc61f = AA_Meshes.MeshSmooth(inMesh_7e5ee12a, inIt_5c192fbb, inStrength_47297a9b, inOnm_286ccf8e, inNav_e85298ab, out var outSm_56fc61f);
+                var success = AA_Meshes.MeshSmooth(mesh, iterations, strength, onMesh, keepNakedVertices, out var newMesh);
                 // A reported success is still rejected if the returned mesh is null, invalid or
                 // has no faces or vertices, so downstream components never receive an empty mesh.
-                if ((!(outTrueFalse_56fc61f && outSm_56fc61f != null && outSm_56fc61f.IsValid && outSm_56fc61f.Faces.Count >= 1 && outSm_56fc61f.Vertices.Count >= 1))) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Unable to smooth mesh"); }
+                if ((!(success && newMesh != null && newMesh.IsValid && newMesh.Faces.Count >= 1 && newMesh.Vertices.Count >= 1))) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Unable to smooth mesh"); }
                 else
                 {
-                    DA.SetData(0, outSm_56fc61f);
+                    DA.SetData(0, newMesh);
                 }
             }
         }

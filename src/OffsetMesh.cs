@@ -45,35 +45,35 @@ namespace GraphicStatics3D
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            Mesh inMesh_cd10b687 = null;
+            Mesh mesh = null;
             // The local stays null when no mesh is connected, and the check below catches that
             // case.
-            DA.GetData(0, ref inMesh_cd10b687);
+            DA.GetData(0, ref mesh);
 
-            double inOffset_b5ec728 = 0;
-            DA.GetData(1, ref inOffset_b5ec728);
+            double distance = 0;
+            DA.GetData(1, ref distance);
 
-            bool inSolid_964f4b9f = true;
-            DA.GetData(2, ref inSolid_964f4b9f);
+            bool solid = true;
+            DA.GetData(2, ref solid);
 
-            int inIt_3e534d30 = 50;
-            DA.GetData(3, ref inIt_3e534d30);
+            int iterations = 50;
+            DA.GetData(3, ref iterations);
                         // The offset is attempted only on a non-null, valid mesh with at least one
                         // face and one vertex. An offset that is NaN or infinite is rejected next.
-                        if (!(inMesh_cd10b687 != null && inMesh_cd10b687.IsValid && inMesh_cd10b687.Faces.Count >= 1 && inMesh_cd10b687.Vertices.Count >= 1)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Mesh"); }
-            else if (double.IsNaN(inOffset_b5ec728) || double.IsInfinity(inOffset_b5ec728) || double.IsNegativeInfinity(inOffset_b5ec728)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Offset"); }
-            else if (double.IsNaN(inIt_3e534d30) || double.IsInfinity(inIt_3e534d30) || double.IsNegativeInfinity(inIt_3e534d30)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Iterations"); }
+                        if (!(mesh != null && mesh.IsValid && mesh.Faces.Count >= 1 && mesh.Vertices.Count >= 1)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Mesh"); }
+            else if (double.IsNaN(distance) || double.IsInfinity(distance) || double.IsNegativeInfinity(distance)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Offset"); }
+            else if (double.IsNaN(iterations) || double.IsInfinity(iterations) || double.IsNegativeInfinity(iterations)) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Invalid input - Iterations"); }
             else
             {
                 // The call returns a success flag and gives the resulting mesh through the out
                 // argument. Both must hold before output is set.
-                var outTrueFalse_15ee834d = AA_Meshes.OffsetMesh(inMesh_cd10b687, inOffset_b5ec728, inSolid_964f4b9f, inIt_3e534d30, out var outM_15ee834d);
+                var success = AA_Meshes.OffsetMesh(mesh, distance, solid, iterations, out var newMesh);
                 // A result that is null, invalid or empty is treated as a failed offset, even when
                 // the call reports success.
-                if ((!(outTrueFalse_15ee834d && outM_15ee834d != null && outM_15ee834d.IsValid && outM_15ee834d.Faces.Count >= 1 && outM_15ee834d.Vertices.Count >= 1))) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Unable to perform offset function"); }
+                if ((!(success && newMesh != null && newMesh.IsValid && newMesh.Faces.Count >= 1 && newMesh.Vertices.Count >= 1))) { AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, "Unable to perform offset function"); }
                 else
                 {
-                    DA.SetData(0, outM_15ee834d);
+                    DA.SetData(0, newMesh);
                 }
             }
         }

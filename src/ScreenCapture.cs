@@ -56,48 +56,48 @@ namespace GraphicStatics3D
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            var inCap_5389ecac = false;
-            DA.GetData("Capture", ref inCap_5389ecac);
+            var capture = false;
+            DA.GetData("Capture", ref capture);
 
             // The path defaults to the desktop folder when the File path input gives no data.
-            var inSf_5389ecac = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
-            DA.GetData("File path", ref inSf_5389ecac);
+            var path = System.Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+            DA.GetData("File path", ref path);
 
-            var inCf_5389ecac = "ViewCapture";
-            DA.GetData("File name", ref inCf_5389ecac);
+            var name = "ViewCapture";
+            DA.GetData("File name", ref name);
 
-            var inExt_5389ecac = 0;
-            DA.GetData("Extension", ref inExt_5389ecac);
+            var iExtension = 0;
+            DA.GetData("Extension", ref iExtension);
 
-            var inW_5389ecac = 1920;
-            DA.GetData("Width", ref inW_5389ecac);
+            var width = 1920;
+            DA.GetData("Width", ref width);
 
-            var inH_5389ecac = 1080;
-            DA.GetData("Height", ref inH_5389ecac);
+            var height = 1080;
+            DA.GetData("Height", ref height);
 
-            var inSs_5389ecac = new ScreenCaptureData();
-            DA.GetData("Screen Capture Settings", ref inSs_5389ecac);
+            var screenCaptureData = new ScreenCaptureData();
+            DA.GetData("Screen Capture Settings", ref screenCaptureData);
 
-            var inSt_5389ecac = 0;
-            DA.GetData("Counter start", ref inSt_5389ecac);
+            var counterStart = 0;
+            DA.GetData("Counter start", ref counterStart);
 
-            var inRe_5389ecac = false;
-            DA.GetData("Reset counter", ref inRe_5389ecac);
+            var resetCounter = false;
+            DA.GetData("Reset counter", ref resetCounter);
             // Settings that are missing, or that were not built by the full constructor, are
             // replaced with default settings.
-            if (inSs_5389ecac == null || !inSs_5389ecac.LargerConstructor) inSs_5389ecac = new ScreenCaptureData();
+            if (screenCaptureData == null || !screenCaptureData.LargerConstructor) screenCaptureData = new ScreenCaptureData();
             // This keeps the counter at or above the start value. Example: with start 5, a counter
             // of 3 or 5 becomes 5, and a counter of 6 stays 6.
-            if (Counter < inSt_5389ecac + 1) { Counter = inSt_5389ecac; }
+            if (Counter < counterStart + 1) { Counter = counterStart; }
             // A negative start value is clamped so file numbers never go below 0.
             if (Counter < 0) { Counter = 0; }
             // Reset always returns the counter to the start value, even when the counter had moved
             // past it.
-            if (inRe_5389ecac == true) { Counter = inSt_5389ecac; }
-            if (inCap_5389ecac == true)
+            if (resetCounter == true) { Counter = counterStart; }
+            if (capture == true)
             {
-                ScreenCaptureData.GetDisplayModeDescription(inSs_5389ecac, out var outModes_5389ecac);
-                ScreenCaptureData.CaptureViewsToBitmaps(inSf_5389ecac, inCf_5389ecac, Counter, inExt_5389ecac, inW_5389ecac, inH_5389ecac, inSs_5389ecac, outModes_5389ecac, out Filenames);
+                ScreenCaptureData.GetDisplayModeDescription(screenCaptureData, out var displayDescriptions);
+                ScreenCaptureData.CaptureViewsToBitmaps(path, name, Counter, iExtension, width, height, screenCaptureData, displayDescriptions, out Filenames);
                 // The counter advances only after a capture, so the next capture uses the next
                 // number.
                 Counter++;

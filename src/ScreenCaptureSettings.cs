@@ -55,38 +55,38 @@ namespace GraphicStatics3D
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            var inVi_75db37b8 = 0;
-            DA.GetData("Views", ref inVi_75db37b8);
+            var viewType = 0;
+            DA.GetData("Views", ref viewType);
 
             // The lists start empty because GetDataList adds nothing when no data arrives.
-            var inModes_75db37b8 = new List<int> { };
-            DA.GetDataList("Display modes", inModes_75db37b8);
+            var displayModes = new List<int> { };
+            DA.GetDataList("Display modes", displayModes);
 
-            var inTb_75db37b8 = false;
-            DA.GetData("Transparent", ref inTb_75db37b8);
+            var transparent = false;
+            DA.GetData("Transparent", ref transparent);
 
-            var inDr_75db37b8 = new List<int> { };
-            DA.GetDataList("Drawing options", inDr_75db37b8);
+            var drawings = new List<int> { };
+            DA.GetDataList("Drawing options", drawings);
 
-            var inCo_75db37b8 = 0;
-            DA.GetData("Output colour", ref inCo_75db37b8);
+            var colourMode = 0;
+            DA.GetData("Output colour", ref colourMode);
 
-            var inTh_75db37b8 = 1.0;
-            DA.GetData("Thickness", ref inTh_75db37b8);
+            var wireThicknessScale = 1.0;
+            DA.GetData("Thickness", ref wireThicknessScale);
 
-            var inPs_75db37b8 = 1.0;
-            DA.GetData("Point Size", ref inPs_75db37b8);
+            var ptSize = 1.0;
+            DA.GetData("Point Size", ref ptSize);
 
-            var inRe_75db37b8 = 300;
-            DA.GetData("Resolution (dpi)", ref inRe_75db37b8);
+            var resolution = 300;
+            DA.GetData("Resolution (dpi)", ref resolution);
 
-            var inM_75db37b8 = new List<double> { };
-            DA.GetDataList("Margins", inM_75db37b8);
+            var margins = new List<double> { };
+            DA.GetDataList("Margins", margins);
 
             // All inputs are passed to the full constructor. The Screen Capture component uses
             // settings built this way and replaces any other settings with defaults.
-            var outSc_75db37b8 = new ScreenCaptureData(inVi_75db37b8, inModes_75db37b8, inTb_75db37b8, inDr_75db37b8, inCo_75db37b8, inTh_75db37b8, inPs_75db37b8, inRe_75db37b8, inM_75db37b8);
-            DA.SetData(0, outSc_75db37b8);
+            var screenCaptureData = new ScreenCaptureData(viewType, displayModes, transparent, drawings, colourMode, wireThicknessScale, ptSize, resolution, margins);
+            DA.SetData(0, screenCaptureData);
         }
 
         protected override Bitmap Icon => Resources._4f_1_ScreenCaptureSettings;
