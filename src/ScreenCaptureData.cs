@@ -685,7 +685,7 @@ namespace GraphicStatics3D
             // Point size in millimeters when drawn in output
             viewCaptureSettings.PointSizeMillimeters = screenCaptureData.PointSizeMillimenters;
 
-            // Margins is read as left, right, top, bottom, in millimetres. The four indices are
+            // Margins is read as left, top, right, bottom, in millimetres. The four indices are
             // valid because the constructor stores either none or exactly four values.
             if (screenCaptureData.Margins.Count < 1)
             {
@@ -695,10 +695,10 @@ namespace GraphicStatics3D
             {
                 viewCaptureSettings.DrawMargins = true;
                 double marginLeft = screenCaptureData.Margins[0];
-                double marginRight= screenCaptureData.Margins[1];
-                double marginTop = screenCaptureData.Margins[2];
+                double marginTop = screenCaptureData.Margins[1];
+                double marginRight = screenCaptureData.Margins[2];
                 double marginBottom = screenCaptureData.Margins[3];
-                viewCaptureSettings.SetMargins(Rhino.UnitSystem.Millimeters, marginLeft, marginRight, marginTop, marginBottom);
+                viewCaptureSettings.SetMargins(Rhino.UnitSystem.Millimeters, marginLeft, marginTop, marginRight, marginBottom);
             }
 
         }
@@ -839,9 +839,7 @@ namespace GraphicStatics3D
                 // is captured.
                 System.Threading.Thread.Sleep(sleep_ms);
 
-                System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(width, height);
-                bitmap.Dispose();
-                bitmap = Rhino.Display.ViewCapture.CaptureToBitmap(viewCaptureSettings);
+                System.Drawing.Bitmap bitmap = Rhino.Display.ViewCapture.CaptureToBitmap(viewCaptureSettings);
                 // The background here is always made transparent, using the bottom-left pixel
                 // colour, whatever format is chosen.
                 bitmap.MakeTransparent();
