@@ -196,8 +196,9 @@ namespace GraphicStatics3D
                         path_Meshes = new Grasshopper.Kernel.Data.GH_Path(0);
                         System.Drawing.Color mesh_colour = System.Drawing.Color.FromArgb(100, 207, 226, 230);
                         // DrawMeshFalseColors shades from the vertex colours, so every vertex gets
-                        // one. Alpha 100 of 255 makes the faces translucent. The colours are added
-                        // to the mesh instance M itself.
+                        // one. Alpha 100 of 255 makes the faces translucent. The colours go on a
+                        // copy of M, so the input mesh keeps its own.
+                        M = M.DuplicateMesh(); M.VertexColors.Clear();
                         for (int i = 0; i < M.Vertices.Count; i++) { M.VertexColors.Add(mesh_colour); }
                         this.Meshes.Add(M, path_Meshes);
                         this.Mesh_Colours.Add(mesh_colour, path_Meshes);

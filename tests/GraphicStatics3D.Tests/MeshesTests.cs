@@ -208,6 +208,13 @@ namespace GraphicStatics3D.Tests
             foreach (var p in c.Params.Input) p.ClearData();
             Assert.Equal(new[] { "Invalid input - Mesh" }, Host.Solve(c, new Mesh()).Warnings());
             Assert.Empty(Host.Draw(c));
+
+            // A mesh with colours of its own is shaded in the preview colour alone, and keeps its colours.
+            var input = Grid(2, 1);
+            for (int i = 0; i < 6; i++) input.VertexColors.Add(Color.Red);
+            c = Host.Solve(new DisplayMeshElements(), input, true, 0.5, false, 0.3, false, -0.2);
+            Assert.Equal(Enumerable.Repeat(Color.FromArgb(100, 207, 226, 230), 6), ((Mesh)Of(Host.Draw(c), "DrawMeshFalseColors").Single()[0]).VertexColors);
+            Assert.Equal(Enumerable.Repeat(Color.Red, 6), input.VertexColors);
         }
 
         [Fact]

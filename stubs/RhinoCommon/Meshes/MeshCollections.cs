@@ -223,6 +223,8 @@ namespace Rhino.Geometry.Collections
             return m.C.Count - 1;
         }
 
+        public void Clear() => m.C.Clear();
+
         /// <summary>Sets the colour at index, or adds it when index is the current count.</summary>
         public bool SetColor(int index, Color color)
         {
