@@ -106,10 +106,10 @@ namespace GraphicStatics3D
             DA.GetData(7, ref minEdgeLength);
             if (minEdgeLength != Double.NaN && minEdgeLength > 0)
                 extendEdges = true;
-            // The loop below runs nth times per solve. A value of 0 or less performs no
-            // iterations, but the component still expires itself and runs again.
+            // The loop below runs nth times per solve, and at least once.
             int nth = 10;
             DA.GetData(8, ref nth);
+            if (nth < 1) nth = 1;
 
             List<Edge> EdgesF = threeDGS.FormDiagram.Edges;
             List<Node> NodesF = threeDGS.FormDiagram.Nodes;

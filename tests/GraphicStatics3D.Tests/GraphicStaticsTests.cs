@@ -115,6 +115,8 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(10, s.Out<int>(2).Single());
             s.ComputeData();
             Assert.Equal(20, s.Out<int>(2).Single());
+            // An Nth below 1 still runs one iteration a solve.
+            Assert.Equal(21, Host.Solve(s, null, null, null, null, null, null, null, null, 0).Out<int>(2).Single());
 
             s = Host.Solve(new FormSolver(), gs, false, true, false, false, 5);
             Assert.Equal(5, s.Out<int>(2).Single());
