@@ -41,9 +41,9 @@ namespace GraphicStatics3D
             }
             else if (rhObj.ObjectType == ObjectType.Surface)
             {
-                Surface tempSurface = rhObj.Geometry as Surface;
+                Brep tempSurface = rhObj.Geometry as Brep;
                 if (tempSurface != null && tempSurface.IsValid)
-                    doc.Objects.AddSurface(tempSurface, objAtt);
+                    doc.Objects.AddBrep(tempSurface, objAtt);
                 else errorBakeCount++;
             }
             else if (rhObj.ObjectType == ObjectType.Brep)
@@ -1452,7 +1452,7 @@ namespace GraphicStatics3D
             }
             else if (rhObj.ObjectType == ObjectType.Surface)
             {
-                Surface tempSurface = rhObj.Geometry as Surface;
+                Brep tempSurface = rhObj.Geometry as Brep;
                 if (tempSurface != null && tempSurface.IsValid) ghGeo = new GH_Surface(tempSurface); else ghGeo = null;
             }
             else if (rhObj.ObjectType == ObjectType.Brep)

@@ -161,6 +161,7 @@ namespace Grasshopper.Kernel.Types
     {
         public GH_Surface() { }
         public GH_Surface(Surface value) : base(value?.ToBrep()) { }
+        public GH_Surface(Brep value) : base(value) { }
         public override string TypeName => "Surface";
     }
 

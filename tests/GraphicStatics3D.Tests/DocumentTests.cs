@@ -369,11 +369,14 @@ namespace GraphicStatics3D.Tests
             {
                 new Circle(xy, 2), new Arc(xy, 2, Math.PI / 2), new Rectangle3d(xy, new Interval(0, 2), new Interval(0, 1)),
                 new Box(xy, new Interval(0, 1), new Interval(0, 1), new Interval(0, 1)), Mesh.CreateFromBox(new Box(xy, new Interval(0, 1), new Interval(0, 1), new Interval(0, 1)), 1, 1, 1),
-                new Point3d(0, 0, 0), L1,
+                new Point3d(0, 0, 0), L1, new Box(xy, new Interval(0, 1), new Interval(0, 1), new Interval(0, 1)).ToBrep().Faces[0].DuplicateFace(false),
             };
             Host.Solve(new BakeObject(), true, geo, null, null, "All");
-            Assert.Equal(7, Objects(doc).Count);
-            Assert.Equal(new[] { "Circle", "Arc", "Curve", "Brep", "Mesh", "Point", "Line" }, Host.Solve(new Search_Layers(), true, "All").Out<string>(2));
+            Assert.Equal(8, Objects(doc).Count);
+            Assert.Equal(new[] { "Circle", "Arc", "Curve", "Brep", "Mesh", "Point", "Line", "Surface" }, Host.Solve(new Search_Layers(), true, "All").Out<string>(2));
+            // A surface object holds a brep of one face, and bakes again as one.
+            Assert.True(AA_Document.Bake_Geometry(Objects(doc)[7], new ObjectAttributes(), doc, out int failed));
+            Assert.Equal((0, 9, ObjectType.Surface), (failed, Objects(doc).Count, Objects(doc)[8].ObjectType));
             Assert.Equal(new[] { "Circle", "Arc", "Curve", "Mesh", "Line" }, Host.Solve(new Search_Layers(), true, "All", false, null, new[] { "mesh", "curve", "Curve" }).Out<string>(2));
             var circle = (Circle)Host.Solve(new Search_Layers(), true, "All", false, null, "circle").Out(0).Single();
             Assert.Equal(2, circle.Radius, 12);

@@ -217,8 +217,8 @@ namespace Rhino.DocObjects
                     case Point _: return ObjectType.Point;
                     case Curve _: return ObjectType.Curve;
                     case Extrusion _: return ObjectType.Extrusion;
-                    case Surface _: return ObjectType.Surface;
-                    case Brep _: return ObjectType.Brep;
+                    // As in the host, a brep of one face is a surface object.
+                    case Brep b: return b.Faces.Count == 1 ? ObjectType.Surface : ObjectType.Brep;
                     case Mesh _: return ObjectType.Mesh;
                     case SubD _: return ObjectType.SubD;
                     case InstanceReferenceGeometry _: return ObjectType.InstanceReference;

@@ -51,7 +51,8 @@ namespace Rhino.DocObjects.Tables
         public Guid AddMesh(Mesh mesh, ObjectAttributes attributes) => Add(mesh?.Duplicate(), attributes);
         public Guid AddPoint(Point3d point, ObjectAttributes attributes) => point.IsValid ? Add(new Point(point), attributes) : Guid.Empty;
         public Guid AddSubD(SubD subD, ObjectAttributes attributes) => Add(subD?.Duplicate(), attributes);
-        public Guid AddSurface(Surface surface, ObjectAttributes attributes) => Add(surface?.Duplicate(), attributes);
+        /// <summary>Adds the surface as a brep of one face, as the host stores it.</summary>
+        public Guid AddSurface(Surface surface, ObjectAttributes attributes) => Add(surface?.ToBrep(), attributes);
 
         /// <summary>Adds the rectangle as a closed polyline curve through its four corners.</summary>
         public Guid AddRectangle(Rectangle3d rectangle, ObjectAttributes attributes)
