@@ -844,8 +844,9 @@ namespace GraphicStatics3D
                 //start the loop
                 bool planarityResult = false;
                 // The loop repeats until every polyline is planar or the largest deviation falls
-                // below the tolerance. Each pass averages shared vertices across faces.
-                while (!planarityResult)
+                // below the tolerance, for at most 1000 passes. Each pass averages shared vertices
+                // across faces.
+                while (!planarityResult && counter < 1000)
                 {
                     if (changeNormalsToBestFit)
                     {
@@ -886,7 +887,7 @@ namespace GraphicStatics3D
                     }
                     counter += 1;
                 }
-                return true;
+                return planarityResult;
             }
         }
         private void ProjectToBestFitPlane() //perform for all items in the areaBFaces loopvariant
