@@ -122,7 +122,7 @@ namespace GraphicStatics3D
             var badIndices = new List<int>();
             var badBreps = new List<Brep>();
 
-            // Serial path keeps the output in rail order; the parallel path below does not.
+            // Both paths keep the output in rail order.
             if (!GotaFast)
             {
                 // use serial computing (for debug)
@@ -149,8 +149,10 @@ namespace GraphicStatics3D
                 // List<T> is not thread safe, so every write to the shared result lists happens
                 // under this single lock.
                 var resultLock = new object();
-                // Output order follows task completion, not rail index, so bEdges and badIndices
-                // may be in a different order on each run.
+                // Each rail's results go to its own slot and are gathered in rail index order
+                // after the loop, so the outputs keep the rail order.
+                var railEdges = new Brep[rails.Count];
+                var railBadBreps = new List<Brep>[rails.Count];
                 Parallel.For(0, rails.Count,
 
                     i =>
@@ -162,18 +164,18 @@ namespace GraphicStatics3D
 
                         lock (resultLock)
                         {
-                            if (bEdge != null && bEdge.IsValid) bEdges.Add(bEdge);
+                            if (bEdge != null && bEdge.IsValid) railEdges[i] = bEdge;
 
                             if (!valid)
                             {
                                 badIndices.Add(i);
-                                foreach (Brep brep in listOfMachedbreps)
-                                {
-                                    badBreps.Add(brep);
-                                }
+                                railBadBreps[i] = listOfMachedbreps;
                             }
                         }
                     });
+                bEdges.AddRange(railEdges.Where(bEdge => bEdge != null));
+                badIndices.Sort();
+                foreach (int i in badIndices) badBreps.AddRange(railBadBreps[i]);
             }
 
             // ---------------------------------

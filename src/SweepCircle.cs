@@ -73,8 +73,7 @@ namespace GraphicStatics3D
             var elements = new List<Rhino.Geometry.Brep>();
             var errorlist = new List<int>();
 
-            // Both branches call the same sweep with the same arguments; only ordering and
-            // threading differ.
+            // Both branches call the same sweep with the same arguments; only threading differs.
             if (!parallelBool)  //if non-parallel, go like this
             {
                 for (int i = 0; i < rails.Count; i++)
@@ -90,19 +89,19 @@ namespace GraphicStatics3D
             else  // else use parallel for
             {
                 
-                // Parallel output order depends on thread completion, not on rail order.
+                // Each rail's sweep goes to its own slot, so the output keeps the rail order.
+                var sweeps = new Rhino.Geometry.Brep[rails.Count];
                 Parallel.For(0, rails.Count, i =>
                 {
-                    bool sweepTest = PresetSweep.Circle(out Rhino.Geometry.Brep sweep, rails[i], radiusList[i], cap, Rhino.RhinoMath.ToRadians(rotation[i]), tolerance); // create the shape and then the brep
+                    bool sweepTest = PresetSweep.Circle(out sweeps[i], rails[i], radiusList[i], cap, Rhino.RhinoMath.ToRadians(rotation[i]), tolerance); // create the shape and then the brep
 
-                    // List<T> is not thread-safe, so both lists are written under one lock on
-                    // elements.
+                    // List<T> is not thread-safe, so errorlist is written under a lock on elements.
                     lock (elements)
                     {
-                        if (sweep != null) elements.Add(sweep);
                         if (!sweepTest) errorlist.Add(i);
                     }
                 });
+                elements.AddRange(sweeps.Where(sweep => sweep != null));
             }
 
             // Set all data

@@ -108,21 +108,20 @@ namespace GraphicStatics3D
             else  // else use parallel for
             {
                 
-                // Rails run concurrently; output order then follows completion order, not rail
-                // order.
+                // Each rail's sweep goes to its own slot, so the output keeps the rail order.
+                var sweeps = new Rhino.Geometry.Brep[rails.Count];
                 Parallel.For(0, rails.Count, i =>
                 {
-                    bool sweepTest = PresetSweep.IPN(out Rhino.Geometry.Brep sweep, rails[i], cap, listB[i], listH[i], listS[i], listT[i], listR1[i],
+                    bool sweepTest = PresetSweep.IPN(out sweeps[i], rails[i], cap, listB[i], listH[i], listS[i], listT[i], listR1[i],
                         listR2[i], Rhino.RhinoMath.ToRadians(rotation[i]), tolerance); // create the shape and then the brep
 
-                    // Elements and errorlist are both guarded by the single lock on elements
-                    // because List<T> is not thread-safe.
+                    // List<T> is not thread-safe, so errorlist is written under a lock on elements.
                     lock (elements)
                     {
-                        if (sweep != null) elements.Add(sweep);
                         if (!sweepTest) errorlist.Add(i);
                     }
                 });
+                elements.AddRange(sweeps.Where(sweep => sweep != null));
             }
 
             // Set all data

@@ -98,18 +98,19 @@ namespace GraphicStatics3D
             else  // else use parallel for
             {
                 
-                // Iterations may finish in any order, so the output list is not in rail order.
+                // Each rail's sweep goes to its own slot, so the output keeps the rail order.
+                var sweeps = new Rhino.Geometry.Brep[rails.Count];
                 Parallel.For(0, rails.Count, i =>
                 {
-                    bool sweepTest = PresetSweep.Polygon(out Rhino.Geometry.Brep sweep, rails[i], cap, nsideslist[i], radiuslist[i], filletlist[i], Rhino.RhinoMath.ToRadians(rotation[i]), tolerance); // create the shape and then the brep
+                    bool sweepTest = PresetSweep.Polygon(out sweeps[i], rails[i], cap, nsideslist[i], radiuslist[i], filletlist[i], Rhino.RhinoMath.ToRadians(rotation[i]), tolerance); // create the shape and then the brep
 
-                    // One lock on elements covers both shared lists, which are not thread-safe.
+                    // List<T> is not thread-safe, so errorlist is written under a lock on elements.
                     lock (elements)
                     {
-                        if (sweep != null) elements.Add(sweep);
                         if (!sweepTest) errorlist.Add(i);
                     }
                 });
+                elements.AddRange(sweeps.Where(sweep => sweep != null));
             }
 
             // Set all data

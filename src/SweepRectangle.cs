@@ -96,21 +96,20 @@ namespace GraphicStatics3D
             else  // else use parallel for
             {
                 
-                // With parallel on, Brep order follows thread completion and can differ between
-                // runs.
+                // Each rail's sweep goes to its own slot, so the output keeps the rail order.
+                var sweeps = new Rhino.Geometry.Brep[rails.Count];
                 Parallel.For(0, rails.Count, i =>
                 {
-                    bool sweepTest = PresetSweep.Rectangle(out Rhino.Geometry.Brep sweep, rails[i], cap, edgelengthsA[i], edgelengthsB[i],
+                    bool sweepTest = PresetSweep.Rectangle(out sweeps[i], rails[i], cap, edgelengthsA[i], edgelengthsB[i],
                         filletlist[i], Rhino.RhinoMath.ToRadians(rotation[i]), tolerance); // create the shape and then the brep
 
-                    // The lock on elements also protects errorlist; both are plain List<T>
-                    // instances.
+                    // List<T> is not thread-safe, so errorlist is written under a lock on elements.
                     lock (elements)
                     {
-                        if (sweep != null) elements.Add(sweep);
                         if (!sweepTest) errorlist.Add(i);
                     }
                 });
+                elements.AddRange(sweeps.Where(sweep => sweep != null));
             }
 
             // Set all data

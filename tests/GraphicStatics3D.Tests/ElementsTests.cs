@@ -197,6 +197,10 @@ namespace GraphicStatics3D.Tests
             // A resolution below 4 is raised to it; a method past 1 lofts.
             var low = Host.Solve(new GenerateElementsManual(), Rails, section, 9, -2, null, false);
             Assert.Equal(4 * 3 + 2, low.Out<Brep>(0)[0].Faces.Count);
+            // In parallel (the default) the i-th element is still the i-th rail's.
+            var rails = Enumerable.Range(1, 40).Select(i => new LineCurve(Point3d.Origin, new Point3d(i, 0, 0))).ToArray();
+            var parallel = Host.Solve(new GenerateElementsManual(), rails, section, 0, 4).Out<Brep>(0);
+            Assert.Equal(Enumerable.Range(1, 40).Select(i => (double)i), parallel.Select(b => Math.Round(b.GetBoundingBox(true).Max.X, 9)));
         }
 
         [Theory]

@@ -222,6 +222,16 @@ namespace GraphicStatics3D.Tests
         }
 
         [Fact]
+        public void SweepsInParallelKeepTheRailOrder()
+        {
+            // Parallel is the default; rail i is i long, so the i-th output must be too.
+            var rails = Enumerable.Range(1, 40).Select(i => Rail(0, 0, 0, i)).ToArray();
+            var lengths = Enumerable.Range(1, 40).Select(i => (double)i);
+            foreach (GH_Component c in new GH_Component[] { new SweepCircle(), new SweepIPN(), new SweepPolygon(), new SweepRectangle() })
+                Assert.Equal(lengths, Host.Solve(c, rails).Out<Brep>(0).Select(b => Math.Round(b.GetBoundingBox(true).Max.Z, 9)));
+        }
+
+        [Fact]
         public void SweepsFollowBentAndClosedRails()
         {
             Curve Poly(params double[] c) => new Polyline(Enumerable.Range(0, c.Length / 3).Select(i => new Point3d(c[3 * i], c[3 * i + 1], c[3 * i + 2]))).ToPolylineCurve();
