@@ -78,8 +78,9 @@ namespace GraphicStatics3D
                 if (indx < 0) indx = Math.Abs(indx);
                 indicesList.Add(indx);
             }
-            // After sorting, levels pair with indices by sorted position, not input order. With
-            // indices [5, 2] and levels [1, 3], index 2 gets level 1 and index 5 gets level 3.
+            // Levels stay with their indices through the sort below. With indices [5, 2] and
+            // levels [1, 3], index 2 gets level 3 and index 5 gets level 1.
+            List<int> rawIndices = new List<int>(indicesList);
             AA_Numbers.SortAndRemoveDuplicateIntegers(indicesList);
 
             // Take care of subdivision levels
@@ -94,16 +95,18 @@ namespace GraphicStatics3D
             }
 
             // take care of ratio between indicesList and subdivs
-            if (subdivs.Count < indicesList.Count)
+            if (subdivs.Count < rawIndices.Count)
             {
                 // Short level lists are padded with their last value, so levels [2] for three
                 // indices become [2, 2, 2].
-                for (int i = subdivs.Count; i < indicesList.Count; i++)
+                for (int i = subdivs.Count; i < rawIndices.Count; i++)
                 {
                     int val = subdivs[subdivs.Count - 1];
                     subdivs.Add(val);
                 }
             }
+            // Each sorted index takes the level given with it (the first one, if repeated).
+            subdivs = indicesList.ConvertAll(indx => subdivs[rawIndices.IndexOf(indx)]);
             if (subdivs.Count > indicesList.Count)
             {
                 while (subdivs.Count > indicesList.Count)

@@ -87,6 +87,7 @@ namespace GraphicStatics3D
             }
             // Needed by the partition loop below, which walks indices in ascending order. Wrapped
             // duplicates merge here: with 5 breps, 7 and 2 become a single 2.
+            List<int> rawIndices = new List<int>(indicesList);
             AA_Numbers.SortAndRemoveDuplicateIntegers(indicesList);
 
             // Take care of subdivision levels
@@ -101,16 +102,18 @@ namespace GraphicStatics3D
             }
 
             // take care of ratio between indicesList and subdivs
-            if (subdivs.Count < indicesList.Count)
+            if (subdivs.Count < rawIndices.Count)
             {
                 // Short level lists are padded with their last value, so levels [1] for three
                 // indices become [1, 1, 1].
-                for (int i = subdivs.Count; i < indicesList.Count; i++)
+                for (int i = subdivs.Count; i < rawIndices.Count; i++)
                 {
                     int val = subdivs[subdivs.Count - 1];
                     subdivs.Add(val);
                 }
             }
+            // Each sorted index takes the level given with it (the first one, if repeated).
+            subdivs = indicesList.ConvertAll(indx => subdivs[rawIndices.IndexOf(indx)]);
             if (subdivs.Count > indicesList.Count)
             {
                 for (int i = subdivs.Count - 1; i >= indicesList.Count; i--)
@@ -161,24 +164,25 @@ namespace GraphicStatics3D
             }
             else
             {
-                // Cells from different breps are appended in whatever order the threads finish, so
-                // the output order can change between runs.
+                // Each brep's cells go to its own slot and are appended in index order after the
+                // loop, as in the sequential run.
+                List<Brep>[] cellsPerBrep = new List<Brep>[brepsToSubdivide.Count];
                 Parallel.For(0, brepsToSubdivide.Count, i =>
                 {
                     List<Brep> brepSubd = new List<Brep>();
                     brepSubd = Subdivision.SubdividePolyhedron(brepsToSubdivide[i], subdivs[i], tolerance);
+                    cellsPerBrep[i] = new List<Brep>();
 
                     // process each subdivided breps
                     foreach (Brep brep in brepSubd)
                     {
                         if (brep != null && brep.IsValid && brep.IsSolid)
                         {
-                            // List<T> is not thread-safe for concurrent Add calls, so appends from
-                            // parallel iterations are serialised on the list itself.
-                            lock (subdivPolyhedra) subdivPolyhedra.Add(brep);
+                            cellsPerBrep[i].Add(brep);
                         }
                     }
                 });
+                foreach (List<Brep> cells in cellsPerBrep) subdivPolyhedra.AddRange(cells);
             }
 
             // output

@@ -91,7 +91,7 @@ namespace GraphicStatics3D.Tests
         [Fact]
         public void SubdividePolyhedraSplitsChosenCubesIntoPyramidsAndPassesTheOthers()
         {
-            // Cubes of edge 2; the indices are sorted, so cube 0 gets level 1 and cube 2 level 2.
+            // Cubes of edge 2; the indices are sorted and keep their levels: cube 0 gets level 2, cube 2 level 1.
             var cubes = new List<Brep> { Box(0, 0, 0, 2, 2, 2), Box(3, 0, 0, 5, 2, 2), Box(6, 0, 0, 8, 2, 2) };
             var c = Host.Solve(new SubdividePolyhedra(), cubes, new List<int> { 2, 0 }, new List<int> { 1, 2 }, false);
             var cells = c.Out<Brep>(0);
@@ -99,12 +99,15 @@ namespace GraphicStatics3D.Tests
             Near(3, 0, 0, cells[0].GetBoundingBox(true).Min);
             // Level 1: one square pyramid per face (6 × 8/6). Level 2: each of those 5-faced
             // pyramids splits again per face, 6 × 5 = 30 cells of 8/30.
-            Cells(cells.Skip(1).Take(6), (6, 8 / 6.0));
-            Assert.All(cells.Skip(1).Take(6), b => Assert.True(b.GetBoundingBox(true).Max.X <= 2 + 1e-9));
-            Cells(cells.Skip(7), (30, 8 / 30.0));
-            Assert.All(cells.Skip(7), b => Assert.True(b.GetBoundingBox(true).Min.X >= 6 - 1e-9));
+            Cells(cells.Skip(1).Take(30), (30, 8 / 30.0));
+            Assert.All(cells.Skip(1).Take(30), b => Assert.True(b.GetBoundingBox(true).Max.X <= 2 + 1e-9));
+            Cells(cells.Skip(31), (6, 8 / 6.0));
+            Assert.All(cells.Skip(31), b => Assert.True(b.GetBoundingBox(true).Min.X >= 6 - 1e-9));
             Assert.Equal(new[] { 0, 2 }, c.Out<int>(1));
-            Assert.Equal(new[] { 1, 2 }, c.Out<int>(2));
+            Assert.Equal(new[] { 2, 1 }, c.Out<int>(2));
+            // In parallel (the default) the cells come in the same order.
+            var parallel = Host.Solve(new SubdividePolyhedra(), cubes, new List<int> { 2, 0 }, new List<int> { 1, 2 }).Out<Brep>(0);
+            Assert.Equal(cells.Select(b => b.GetBoundingBox(true).Min), parallel.Select(b => b.GetBoundingBox(true).Min));
         }
 
         [Fact]
@@ -324,10 +327,11 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(new[] { 3 }, three.Out<int>(2));
             Cells(three.Out<Brep>(0), (72, 1 / 216.0), (10, 1 / 6.0));
 
-            // Levels pair with the sorted indices: [3, 0] with [2, 1] gives face 0 level 2, face 3 level 1.
+            // Levels keep their indices through the sort: [3, 0] with [2, 1] gives face 0 level 1, face 3 level 2.
             var swapped = Host.Solve(new SubdivideFaces(), TwoBoxes(), new List<int> { 3, 0 }, new List<int> { 2, 1 }, false);
             Assert.Equal(new[] { 0, 3 }, swapped.Out<int>(1));
-            Assert.Equal(12 + 4 + 4 + 5, swapped.Out<Brep>(0).Count);
+            Assert.Equal(new[] { 1, 2 }, swapped.Out<int>(2));
+            Cells(swapped.Out<Brep>(0), (4, 1 / 24.0), (24, 1 / 72.0), (9, 1 / 6.0));
         }
 
         [Fact]
