@@ -83,8 +83,8 @@ namespace GraphicStatics3D
             // Normalises each index into the vector range: negatives are made positive, then
             // wrapped with modulo, so with 5 vectors both -7 and 7 become 2.
             for (int i = 0; i < Indices.Count; i++) { int ind = Indices[i]; if (ind < 0) { ind = Math.Abs(ind); }; if (ind >= Vectors.Count) { ind = ind % Vectors.Count; }; Indices[i] = ind; };
-            // Sorting and removing duplicates here means target areas pair with indices in
-            // ascending order, not in the order the user typed them.
+            // Indices are sorted and their duplicates removed; each keeps its target area below.
+            List<int> rawIndices = new List<int>(Indices);
             AA_Numbers.SortAndRemoveDuplicateIntegers(Indices);
             // Negative target areas are flipped to positive rather than rejected; zero is kept.
             for (int i = 0; i < TargetAreas.Count; i++) { double ta = TargetAreas[i]; if (ta < 0) { ta = Math.Abs(ta); }; TargetAreas[i] = ta; }
@@ -100,7 +100,9 @@ namespace GraphicStatics3D
             if (max_iter > relaxedness) { max_iter = relaxedness; }
             // When there are fewer target areas than indices, the last target area is repeated to
             // fill the gap; for example [2] with three indices becomes [2, 2, 2].
-            if (TargetAreas.Count > 0) { if (TargetAreas.Count < Indices.Count) { for (int j = TargetAreas.Count; j < Indices.Count; j++) { int k = TargetAreas.Count - 1; TargetAreas.Add(TargetAreas[k]); } } }
+            if (TargetAreas.Count > 0) { if (TargetAreas.Count < rawIndices.Count) { for (int j = TargetAreas.Count; j < rawIndices.Count; j++) { int k = TargetAreas.Count - 1; TargetAreas.Add(TargetAreas[k]); } } }
+            // Each sorted index takes the target area given with it (the first one, if repeated).
+            if (TargetAreas.Count > 0) TargetAreas = Indices.ConvertAll(ind => TargetAreas[rawIndices.IndexOf(ind)]);
             //solving
             int iteration = 0;
             bool success = false;

@@ -157,8 +157,8 @@ namespace GraphicStatics3D.Tests
             var areas = c.Out<double>(2);
             var success = c.Out<double>(3);
             Assert.InRange(c.Out<int>(4).Single(), 1, 99);
-            // Indices are sorted before pairing: face 0 aims at 2, face 3 at 1; the others keep 100 %.
-            var target = new[] { 2.0, -1, -1, 1.0 };
+            // Each index keeps its target: face 3 aims at 2, face 0 at 1; the others keep 100 %.
+            var target = new[] { 1.0, -1, -1, 2.0 };
             for (int i = 0; i < 4; i++)
             {
                 if (target[i] < 0) { Assert.Equal(100, success[i]); continue; }
