@@ -301,17 +301,16 @@ namespace GraphicStatics3D
                 // determine if naked and crease types of vertices
                 bool isVertex1Naked = SubDVertex_IsNaked(subd, (int)vertex1.Id);
                 bool isVertex2Naked = SubDVertex_IsNaked(subd, (int)vertex2.Id);
-                // The crease counts are taken before this edge's tag changes, so they reflect only
-                // the crease edges already on each vertex.
-                bool isVertex1Crease = SubDVertex_HasCreaseEdge(subd, (int)vertex1.Id, out int ccc1);
-                bool isVertex2Crease = SubDVertex_HasCreaseEdge(subd, (int)vertex2.Id, out int ccc2);
                 // change the edge crease
                 if (creaseEdges[i] == true)
                 {
                     edge.Tag = SubDEdgeTag.Crease;
-                    // An interior vertex with one earlier crease edge becomes a Dart. With two
-                    // earlier crease edges, Crease is OR-ed into its existing tag. Any other
-                    // count, or a naked vertex, becomes a Corner.
+                    // The crease counts are taken after this edge is creased, so they include it.
+                    bool isVertex1Crease = SubDVertex_HasCreaseEdge(subd, (int)vertex1.Id, out int ccc1);
+                    bool isVertex2Crease = SubDVertex_HasCreaseEdge(subd, (int)vertex2.Id, out int ccc2);
+                    // An interior vertex with one crease edge (this one) becomes a Dart. With two
+                    // crease edges, Crease is OR-ed into its existing tag. Any other count, or a
+                    // naked vertex, becomes a Corner.
                     if (isVertex1Naked == false && ccc1 == 1)
                         vertex1.Tag = SubDVertexTag.Dart;
                     else if (ccc1 == 2)

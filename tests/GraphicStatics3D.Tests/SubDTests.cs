@@ -32,14 +32,14 @@ namespace GraphicStatics3D.Tests
         [Fact]
         public void SetSubDEdgesCreasesTheGivenEdgesOfACopyAndLeavesTheOthers()
         {
-            // Edge 1 joins vertices 1-2, edge 2 vertices 2-3. The first crease at a vertex makes it a
-            // Corner, a second one (counted before) a Dart, which the update re-derives as Crease
-            // from its two crease edges. One flag serves every id.
+            // Edge 1 joins vertices 1-2, edge 2 vertices 2-3. The first crease at an inner vertex
+            // makes it a Dart; the second ORs Crease into that tag, which the update re-derives as
+            // Crease from its two crease edges. One flag serves every id.
             var cube = Cube();
             var c = Host.Solve(new SetSubDEdges(), new List<SubD> { cube, Cube(1, 5) }, new List<int> { 1, 2 }, true);
             var outs = c.Out<SubD>(0);
             Assert.Equal(2, outs.Count);
-            Assert.All(outs, s => Assert.Equal(("KCKSSSSS", "CCSSSSSSSSSS"), (VertexTags(s), EdgeTags(s))));
+            Assert.All(outs, s => Assert.Equal(("DCDSSSSS", "CCSSSSSSSSSS"), (VertexTags(s), EdgeTags(s))));
             Assert.Equal(("SSSSSSSS", "SSSSSSSSSSSS"), (VertexTags(cube), EdgeTags(cube)));
 
             // No ids: the SubD passes through with a remark. Ids all out of range: a warning, no output.
@@ -120,9 +120,9 @@ namespace GraphicStatics3D.Tests
         [Fact]
         public void DisplaySubdElementsDrawsTheFacesEdgesVerticesAndTheirLabels()
         {
-            // The cube of edge 4 with the three edges at vertex 8 (7, 8, 10) creased: the update makes vertex 8 a Corner.
+            // The cube of edge 4 with the three edges at vertex 8 (7, 8, 10) creased: vertex 8 is a Corner, their far ends Darts.
             var cube = Host.Solve(new SetSubDEdges(), Cube(), new List<int> { 7, 8, 10 }, true).Out<SubD>(0)[0];
-            Assert.Equal(("SKSSKSKK", "SSSSSSCCSCSS"), (VertexTags(cube), EdgeTags(cube)));
+            Assert.Equal(("SDSSDSDK", "SSSSSSCCSCSS"), (VertexTags(cube), EdgeTags(cube)));
             var c = Host.Solve(new DisplaySubdElements(), cube, null, 0.5);
             // The clipping box grows by a fifth of the diagonal 4√3 on every side.
             double g = 2 + 0.8 * Math.Sqrt(3);
@@ -185,7 +185,7 @@ namespace GraphicStatics3D.Tests
         }
 
         [Fact]
-        public void SetSubDEdgeTagsTheEndsByNakednessAndTheirEarlierCreases()
+        public void SetSubDEdgeTagsTheEndsByNakednessAndTheirCreases()
         {
             var s = OpenCube();
             Assert.Equal(("SCCSSSCC", "SCSSSSCSSCCS"), (VertexTags(s), EdgeTags(s)));
@@ -193,11 +193,11 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(new[] { 2, 3, 7, 8 }, Enumerable.Range(1, 8).Where(i => AA_SubD.SubDVertex_IsNaked(s, i)));
 
             // Edge 2 smoothed: vertices 2 and 3 go Smooth, and the update makes them Darts, as edges
-            // 10 and 11 stay creased. Edge 1 creased: vertex 1 (no crease yet) and the naked vertex 2
-            // (one) become Corners. Edge 6 creased: vertex 6 a Corner, and vertex 7 (two creases
-            // before, three now) a Crease OR-ed into its tag, which the update re-derives as Corner.
+            // 10 and 11 stay creased. Edge 1 creased: vertex 1 (now one crease) a Dart, the naked
+            // vertex 2 (now two) a Crease OR-ed into its Dart tag, which the update re-derives as
+            // Crease. Edge 6 creased: vertex 6 a Dart, and vertex 7 (three creases now) a Corner.
             Assert.True(AA_SubD.SetSubDEdge(ref s, new List<int> { 2, 1, 6 }, new List<bool> { false, true, true }, out string msg));
-            Assert.Equal(("KKDSSKKC", "CSSSSCCSSCCS"), (VertexTags(s), EdgeTags(s)));
+            Assert.Equal(("DCDSSDKC", "CSSSSCCSSCCS"), (VertexTags(s), EdgeTags(s)));
 
             // Ids out of range are dropped from the caller's list; the flags must then match it.
             var ids = new List<int> { 0, 3, 13 };
