@@ -308,9 +308,9 @@ namespace GraphicStatics3D
             if (layerColor.IsEmpty) layerColor = Color.Black;
 
             Layer layer = Rhino.RhinoDoc.ActiveDoc.Layers.FindName(layerName);
-            // Only a match with an index above zero is treated as existing. Any other result goes
-            // on to create a new layer.
-            if (layer != null && layer.Index > 0)
+            // A match with a table index (zero or above) is treated as existing. Any other result
+            // goes on to create a new layer.
+            if (layer != null && layer.Index >= 0)
             {
                 if (setAsActive) Rhino.RhinoDoc.ActiveDoc.Layers.SetCurrentLayerIndex(layer.Index, false);
             }
@@ -360,7 +360,7 @@ namespace GraphicStatics3D
                     // Without existsInParent, the name is looked up across the whole layer table,
                     // not only under the parent.
                     layer = Rhino.RhinoDoc.ActiveDoc.Layers.FindName(layerName);
-                    if (layer != null && layer.Index > 0)
+                    if (layer != null && layer.Index >= 0)
                     {
                         if (setAsActive) Rhino.RhinoDoc.ActiveDoc.Layers.SetCurrentLayerIndex(layer.Index, false);
                     }
@@ -406,17 +406,21 @@ namespace GraphicStatics3D
                 else
                 {
                     // A parent that is not yet in the table, shown by an empty id or a negative
-                    // index, is given a new id and added before its children are read.
+                    // index, is given a new id, and added before its children are read when the
+                    // layers go to the document.
                     if (parentLayer.Id == Guid.Empty || parentLayer.Index < 0)
                     {
                         parentLayer.Id = Guid.NewGuid();
-                        int parentLayerIndex = doc.Layers.Add(parentLayer);
-                        parentLayer.Index = parentLayerIndex;
+                        if (addToDoc | setAsActive)
+                        {
+                            int parentLayerIndex = doc.Layers.Add(parentLayer);
+                            parentLayer.Index = parentLayerIndex;
+                        }
                     }
 
                     // The parent is re-read from the document so that GetChildren reflects the
-                    // stored layer tree.
-                    parentLayer = doc.Layers.FindId(parentLayer.Id);
+                    // stored layer tree; a parent kept out of the document is used as it is.
+                    if ((addToDoc | setAsActive) || parentLayer.Index >= 0) parentLayer = doc.Layers.FindId(parentLayer.Id);
                     if (parentLayer == null) return null;
 
                     Layer[] childLayers = parentLayer.GetChildren();
@@ -709,9 +713,9 @@ namespace GraphicStatics3D
             // ========================================================================
             if (layer != null && layer.IsValid)
             {
-                // A layer with an index above zero is used as it is. Otherwise the layer is added
-                // to the table and the new index is used.
-                if (layer.Index > 0)
+                // A layer with a table index (zero or above) is used as it is. Otherwise the layer
+                // is added to the table and the new index is used.
+                if (layer.Index >= 0)
                 {
                     objAtt.LayerIndex = layer.Index;
                 }

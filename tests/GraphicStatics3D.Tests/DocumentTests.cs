@@ -334,6 +334,16 @@ namespace GraphicStatics3D.Tests
             var baked = Objects(doc).Skip(3).ToList();
             Assert.Equal(new[] { ("p", 3), ("p", 3), ("", 0) }, baked.Select(o => (o.Name, o.Attributes.LayerIndex)));
             Assert.All(baked, o => Assert.Equal(ObjectColorSource.ColorFromLayer, o.Attributes.ColorSource));
+
+            // The layer at index 0 is found like any other: baking onto it adds no layer, whichever layer is current.
+            doc.Layers.SetCurrentLayerIndex(3, false);
+            Host.Solve(new BakeObjects2(), true, pt, null, "Default");
+            Assert.Equal((6, 0), (doc.Layers.All.Count(), Objects(doc).Last().Attributes.LayerIndex));
+            Assert.Equal(0, AA_Document.CreateObjectAttributes(doc, doc.Layers.FindIndex(0), "", Color.Empty, Color.Empty, 0, -1, -1, 0, new List<string>(), new List<string>()).LayerIndex);
+            // Without adding to the document, a path is made of layers the document does not hold.
+            Assert.True(AA_Document.RecreateLayerPath("C::D", Color.Black, false, false, doc, out var loose));
+            Assert.Equal(new[] { -1, -1 }, loose.Select(l => l.Index));
+            Assert.Equal(6, doc.Layers.All.Count());
         }
 
         [Fact]
