@@ -547,9 +547,8 @@ namespace GraphicStatics3D
         }
 
         /// <summary>
-        /// Like the int version, but the caller sets the tolerance. If the tolerance is wider than
-        /// the gap between two values, the minimum can match an earlier-indexed neighbour, so
-        /// newOrder pairs it with that index.
+        /// Like the int version, but the caller sets the tolerance. The minimum is matched only to
+        /// a slot holding it, so a neighbour within the tolerance keeps its own index.
         /// </summary>
         public static bool SortNumbers(List<double> numbers, double tolerance, out List<double> sortedNumbers, out List<int> newOrder)
         {
@@ -584,9 +583,10 @@ namespace GraphicStatics3D
                     if (newDoubles[j] == double.NaN) continue;
 
                     double test = newDoubles[j];
-                    // The first unused slot within the tolerance of the current minimum gives the
-                    // source index.
-                    if (minInteger > (test - tolerance) && minInteger < (test + tolerance))
+                    // The first unused slot holding the current minimum gives the source index.
+                    // Unused slots hold nothing smaller, so a larger neighbour within the
+                    // tolerance is passed over.
+                    if (minInteger >= test && minInteger < (test + tolerance))
                     {
                         foundIndex = j;
 

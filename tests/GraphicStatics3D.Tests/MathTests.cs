@@ -99,6 +99,10 @@ namespace GraphicStatics3D.Tests
             Assert.True(AA_Numbers.SortNumbers(new List<double> { 2, 1, 2, 1 }, 1e-9, out var sorted, out var order));
             Assert.Equal(new double[] { 1, 1, 2, 2 }, sorted);
             Assert.Equal(new[] { 1, 3, 0, 2 }, order);
+            // A larger value within the tolerance, placed first, is not taken for the minimum.
+            Assert.True(AA_Numbers.SortNumbers(new List<double> { 1.05, 1 }, 0.1, out sorted, out order));
+            Assert.Equal(new[] { 1, 1.05 }, sorted);
+            Assert.Equal(new[] { 1, 0 }, order);
             Assert.False(AA_Numbers.SortNumbers(new List<double>(), 1e-9, out sorted, out order));
             Assert.Null(sorted);
         }
