@@ -683,16 +683,18 @@ namespace GraphicStatics3D
                         moveDirection *= 1;
                     else moveDirection = new Vector3d(0, 0, 0);
                     double tempTarget = aF.TargetFaceArea;
-                    // A floor on the target keeps the relative errors below finite for faces with
-                    // target 0. For example, weldingValue 0.01 gives a divisor of at least 0.001.
+                    // A floor on the target for faces with target 0. For example, weldingValue
+                    // 0.01 gives a target of at least 0.001.
                     if (tempTarget < weldingValue * 0.1)
                         tempTarget = weldingValue * 0.1;
-                    double diffFace = Math.Abs(tempTarget - aF.FaceArea) / tempTarget;
-                    double diffFaceLast = Math.Abs(tempTarget - aF.LastFaceArea) / tempTarget;
-                    // The step is the ratio of the current to the previous relative error, divided
-                    // by 10. For example, errors of 0.2 now and 0.4 before give 0.05, so the step
-                    // shrinks as the error shrinks. Steps below a tenth of weldingValue are
-                    // zeroed, and steps above maxMovingValue are capped.
+                    double diffFace = Math.Abs(tempTarget - aF.FaceArea);
+                    double diffFaceLast = Math.Abs(tempTarget - aF.LastFaceArea);
+                    // The step is the ratio of the current to the previous error, divided by 10.
+                    // The target would cancel from relative errors, so it is left out, and a
+                    // target of 0 (weldingValue 0) still gives a number. For example, errors of
+                    // 0.2 now and 0.4 before give 0.05, so the step shrinks as the error shrinks.
+                    // Steps below a tenth of weldingValue are zeroed, and steps above
+                    // maxMovingValue are capped.
                     moveMagnitude = diffFace / (diffFaceLast * 10);
                     if(moveMagnitude < weldingValue * 0.1)
                         moveMagnitude = 0;

@@ -187,6 +187,14 @@ namespace GraphicStatics3D.Tests
             Assert.Equal(0, none.Out<Brep>(0).Single().Faces.Count);
             Assert.Empty(none.Out(2));
             Assert.Equal(0, none.Out<int>(4).Single());
+
+            // A welding of 0 sets no floor under the zero targets of the faces added to adjust the
+            // normals (an octahedron's 8 gain the cube's 6); the solve still runs its iterations.
+            var corners = new List<Vector3d>();
+            foreach (int x in new[] { 1, -1 }) foreach (int y in new[] { 1, -1 }) foreach (int z in new[] { 1, -1 }) corners.Add(new Vector3d(x, y, z));
+            var unwelded = Host.Solve(new AreaControlledPolyhedron(), null, corners, new List<int> { 0, 5 }, new List<double> { 5.0, 0.5 }, 99.0, 3, null, 0.0, true);
+            Assert.Empty(Errors(unwelded));
+            Assert.Equal((3, 14), (unwelded.Out<int>(4).Single(), unwelded.Out<double>(3).Count));
         }
 
         [Fact]
